@@ -1,0 +1,5 @@
+namespace GameSparks.Platforms {
+	public interface IControlledTimer : IGameSparksTimer {
+		void Update(long ticks);
+	}
+}

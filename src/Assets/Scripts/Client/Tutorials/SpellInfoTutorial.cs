@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class SpellInfoTutorial : Tutorial {
+
+    bool pressed;
+    public SpellInfoTutorial() {
+    }
+
+        public void Press() {
+        if (TutorialManager.currentTutorial != null
+            && TutorialManager.currentTutorial.order == this.order) {
+            this.pressed = true;
+        }
+    }
+    // Update is called once per frame
+    override public void IsHappening () {
+        //Wait for Click
+        arrow.SetActive(true);
+        GameObject.Find("GameFlow").GetComponent<GameFlowScript>().BuildingTime = 25;
+        if (pressed) {
+            arrow.SetActive(false);
+            GameObject.Find("ResourcePanel").GetComponent<ResourceHandler>().AddWood(150);
+            TutorialManager.Instance.CompletedTutorial(1);
+        }
+
+    }
+}
