@@ -105,6 +105,10 @@ public class GameFlowScript : MonoBehaviour
 
     [System.NonSerialized] public bool alreadySwitchToKingCameraOnce;
 
+    public enum Step { }
+
+    public enum StepVictory { }
+
     // Start is called before the first frame update
     void Start()
     {

@@ -8,3 +8,11 @@ public enum ArmorType {
 public enum Swipe {
     None, Up, Down, Left, Right,
 }
+
+public enum OpCodes {
+    chatMessage=1
+}
+
+public enum ChatRTDataKeys {
+    messageToPlayer=1,messageSendTime=2
+}
