@@ -89,7 +89,9 @@ namespace GameSparks.Core
             var response = (OUT)Activator.CreateInstance(typeof(OUT), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { answer }, null);
             if ((this is AuthenticationRequest || this is RegistrationRequest) && !response.HasErrors)
                 GS.Authenticated = true;
-            callback?.Invoke(response);
+            // the SDK reports a callback's exception and goes on; it never reaches the code that sent the request
+            try { callback?.Invoke(response); }
+            catch (Exception e) { UnityEngine.Debug.Log("GameSparks: a response callback threw " + e.GetType().Name + " in " + e.TargetSite); }
         }
     }
 

@@ -29,11 +29,12 @@ namespace UnityEngine
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
                 case WaitForSeconds _: return Time.now >= due - 1e-6 && Time.frame > waitFrame;
+                case CustomYieldInstruction y: return Time.frame > waitFrame && !y.keepWaiting;
                 default: return Time.frame > waitFrame;
             }
         }
 
-        // Runs the routine up to its next yield; a yielded IEnumerator (CustomYieldInstruction too) runs nested.
+        // Runs the routine up to its next yield; a yielded IEnumerator runs nested, a CustomYieldInstruction is checked from the next frame on.
         internal void Step()
         {
             while (!done)
@@ -51,7 +52,7 @@ namespace UnityEngine
                     cur = top.Current;
                 }
                 catch (Exception e) { EngineLoop.Report(e); Stop(); return; }
-                if (cur is IEnumerator nested) { stack.Add(nested); continue; }
+                if (cur is IEnumerator nested && !(cur is CustomYieldInstruction)) { stack.Add(nested); continue; }
                 wait = cur;
                 waitFrame = Time.frame;
                 if (cur is WaitForSeconds w) due = Time.now + w.seconds;

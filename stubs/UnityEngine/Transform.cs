@@ -86,12 +86,20 @@ namespace UnityEngine
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
 
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 offsetMin { get => Sub(Min, ParentRect(true)); set => SetRect(Add(ParentRect(true), value), Max); }
-        public Vector2 offsetMax { get => Sub(Max, ParentRect(false)); set => SetRect(Min, Add(ParentRect(false), value)); }
+        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; } // set by the host, as the scene does
+        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; } // set by the host, as the scene does
+        // offsets are the rect's corners measured from its anchors in the parent rect (the screen at the root)
+        public Vector2 offsetMin { set => SetRect(Add(Anchor(m_AnchorMin), value), Max); }
+        public Vector2 offsetMax { set => SetRect(Min, Add(Anchor(m_AnchorMax), value)); }
 
         internal Vector2 Min => new Vector2(position.x - m_SizeDelta.x / 2, position.y - m_SizeDelta.y / 2);
         internal Vector2 Max => new Vector2(position.x + m_SizeDelta.x / 2, position.y + m_SizeDelta.y / 2);
-        Vector2 ParentRect(bool min) => p is RectTransform r ? (min ? r.Min : r.Max) : (min ? new Vector2(0, 0) : new Vector2(Screen.width, Screen.height));
+        Vector2 Anchor(Vector2 a)
+        {
+            Vector2 min = p is RectTransform r ? r.Min : new Vector2(0, 0), max = p is RectTransform q ? q.Max : new Vector2(Screen.width, Screen.height);
+            return new Vector2(min.x + a.x * (max.x - min.x), min.y + a.y * (max.y - min.y));
+        }
         static Vector2 Add(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         static Vector2 Sub(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 
