@@ -187,13 +187,12 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), nextKeys = new HashSet<KeyCode>();
-        static readonly HashSet<int> down = new HashSet<int>(), up = new HashSet<int>(), held = new HashSet<int>(), nextDown = new HashSet<int>(), nextUp = new HashSet<int>();
+        static readonly HashSet<int> down = new HashSet<int>(), up = new HashSet<int>(), nextDown = new HashSet<int>(), nextUp = new HashSet<int>();
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetMouseButtonDown(int button) => down.Contains(button);
         public static bool GetMouseButtonUp(int button) => up.Contains(button);
-        public static bool GetMouseButton(int button) => held.Contains(button);
 
         public static void PressKey(KeyCode key) => nextKeys.Add(key); // stand-in only
         public static void PressMouse(int button) => nextDown.Add(button); // stand-in only
@@ -203,11 +202,10 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             keys.UnionWith(nextKeys); down.UnionWith(nextDown); up.UnionWith(nextUp);
-            held.UnionWith(nextDown); held.ExceptWith(nextUp);
             nextKeys.Clear(); nextDown.Clear(); nextUp.Clear();
         }
         internal static void EndFrame() { keys.Clear(); down.Clear(); up.Clear(); }
-        internal static void Clear() { EndFrame(); held.Clear(); nextKeys.Clear(); nextDown.Clear(); nextUp.Clear(); mousePosition = new Vector3(); }
+        internal static void Clear() { EndFrame(); nextKeys.Clear(); nextDown.Clear(); nextUp.Clear(); mousePosition = new Vector3(); }
     }
 
     public static class Screen

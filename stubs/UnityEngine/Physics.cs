@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        [field: SerializeField] public Vector3 center { get; set; }
-
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal Vector3 WorldCenter => transform.position;
         internal float MaxScale { get { var s = transform.lossyScale; return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         internal virtual bool TouchesSphere(Vector3 c, float r) => false;
         internal virtual bool TouchesBox(Vector3 c, Vector3 half, Quaternion q) => false;
