@@ -39,7 +39,6 @@ namespace GameSparks.RT
     public struct RTPacket
     {
         public int OpCode;
-        public int Sender;
         public RTData Data;
         public int[] TargetPlayers; // stand-in only: the peers a sent packet was addressed to
     }
@@ -53,22 +52,22 @@ public class GameSparksRTUnity : MonoBehaviour
     bool configured;
 
     public List<RTPacket> Sent { get; } = new List<RTPacket>(); // stand-in only: what the game sent, oldest first
-    public bool Connected { get; private set; } // stand-in only: Connect() was called after Configure(), and the component lives
+    bool connected; // Connect() was called after Configure(), and the component lives
 
     public void Configure(string host, int port, string accessToken, Action<bool> onReady, Action<RTPacket> onPacket)
     {
         this.onReady = onReady;
         this.onPacket = onPacket;
         configured = true;
-        Connected = false;
+        connected = false;
     }
 
-    public void Connect() => Connected = configured;
+    public void Connect() => connected = configured;
 
     // a copy of the data is kept, as the game disposes it right after; returns -1 when no session is open
     public int SendData(int opCode, GameSparksRT.DeliveryIntent intent, RTData data, params int[] targetPlayers)
     {
-        if (!Connected) return -1;
+        if (!connected) return -1;
         Sent.Add(new RTPacket { OpCode = opCode, Data = data?.Copy() ?? RTData.Get(), TargetPlayers = (int[])targetPlayers?.Clone() });
         return 0;
     }
@@ -76,14 +75,14 @@ public class GameSparksRTUnity : MonoBehaviour
     public void Ready(bool ready) => Session(onReady)?.Invoke(ready); // stand-in only: the service says the session is (not) ready
 
     // stand-in only: a packet from another peer reaches the game's packet callback
-    public void Receive(int opCode, int senderPeerId, RTData data) =>
-        Session(onPacket)?.Invoke(new RTPacket { OpCode = opCode, Sender = senderPeerId, Data = data });
+    public void Receive(int opCode, RTData data) =>
+        Session(onPacket)?.Invoke(new RTPacket { OpCode = opCode, Data = data });
 
     T Session<T>(T callback)
     {
-        if (!Connected) throw new InvalidOperationException("no real-time session: the game has not configured and connected it");
+        if (!connected) throw new InvalidOperationException("no real-time session: the game has not configured and connected it");
         return callback;
     }
 
-    void OnDestroy() => Connected = false;
+    void OnDestroy() => connected = false;
 }
