@@ -24,6 +24,7 @@ namespace UnityEngine
             Time.frame++;
             Time.delta = StepSeconds * Time.timeScale;
             Input.BeginFrame();
+            DestroyDue(); // what a click destroyed before asking for a load is gone before the load, as in Unity
             SceneManager.ProcessLoads();
             var live = new List<Behaviour>();
             foreach (var g in objects.ToArray())
@@ -38,11 +39,16 @@ namespace UnityEngine
                 if (!co.done && co.Ready(false)) co.Step();
             foreach (var co in coroutines.ToArray())
                 if (!co.done && co.Ready(true)) co.Step();
-            foreach (var d in destroys.ToArray())
-                if (d.due <= Time.now + 1e-6) { destroys.Remove(d); DestroyNow(d.obj); }
+            DestroyDue();
             Time.now += Time.delta;
             Time.unscaled += StepSeconds;
             Input.EndFrame();
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in destroys.ToArray())
+                if (d.due <= Time.now + 1e-6) { destroys.Remove(d); DestroyNow(d.obj); }
         }
 
         // stand-in only
