@@ -590,7 +590,7 @@ public class GameFlowScript : MonoBehaviour
             tickOfMinerals = (int)(buildingTime / workerBehaviours[i].timeBetweenMineralTicks);
             leftTime = (int)buildingTime % workerBehaviours[i].timeBetweenMineralTicks;
 
-            if (leftTime < workerBehaviours[i].timeToNextTick)
+            if (leftTime >= workerBehaviours[i].timeToNextTick)
             {
                 workerBehaviours[i].timeToNextTick = workerBehaviours[i].timeBetweenMineralTicks - (leftTime - workerBehaviours[i].timeToNextTick);
                 tickOfMinerals++;
