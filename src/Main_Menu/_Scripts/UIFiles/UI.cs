@@ -204,6 +204,11 @@ public class UI : MonoBehaviour {
         StartCoroutine(LoadLevel());
 		network.multiplayer = false;
 	}
+	void OnDestroy(){
+		ChallengeIssuedMessage.Listener -= PlayerChallenged;
+		ScriptMessage.Listener -= FriendRequest;
+		GameSparks.Api.Messages.MatchNotFoundMessage.Listener -= NoMatchFound;
+	}
 	public void Update(){
 		if (Input.GetKeyDown (KeyCode.Escape) && !loginMenu.activeSelf) {
 			Return ();
