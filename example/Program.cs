@@ -1,12 +1,14 @@
 using System;
 using UnityEngine;
 
-// Plays a short offline session from the first scene, as Unity's player runs the game, and prints what the game shows
+// Plays a short offline session from the first scene, as Unity's player runs the game, and prints what the game shows;
+// with "online", the start menu's online jobs against the stand-in of the game's server (OnlineSession)
 static class Program
 {
-    static int Main()
+    static int Main(string[] args)
     {
         Session.OnMessage = message => Console.WriteLine("  game: " + message);
+        if (args.Length > 0 && args[0] == "online") return Online();
         try
         {
             Console.WriteLine("-- splash screen");
@@ -27,6 +29,34 @@ static class Program
         }
         if (EngineLoop.Exceptions.Count > 0) Console.WriteLine(EngineLoop.Exceptions.Count + " exception(s) were thrown by the game's callbacks");
         Console.WriteLine(Session.Summary());
+        return EngineLoop.Exceptions.Count == 0 ? 0 : 1;
+    }
+
+    static int Online()
+    {
+        OnlineSession.OnShown = line => Console.WriteLine("  " + line);
+        try
+        {
+            Console.WriteLine("-- the server stand-in; two other players' games; splash screen");
+            OnlineSession.Start();
+            Console.WriteLine("-- create account");
+            OnlineSession.Register();
+            Console.WriteLine("-- log in, remember me");
+            OnlineSession.LogIn();
+            Console.WriteLine("-- store");
+            OnlineSession.Store();
+            Console.WriteLine("-- leaderboards");
+            OnlineSession.Leaderboards();
+            Console.WriteLine("-- friends");
+            OnlineSession.Friends();
+            Console.WriteLine("-- challenges");
+            OnlineSession.Challenges();
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("-- the session stopped: " + e.Message);
+        }
+        if (EngineLoop.Exceptions.Count > 0) Console.WriteLine(EngineLoop.Exceptions.Count + " exception(s) were thrown by the game's callbacks");
         return EngineLoop.Exceptions.Count == 0 ? 0 : 1;
     }
 }
