@@ -237,7 +237,7 @@ namespace GameSparks
         static string Text(IDictionary<string, object> request, string key) => request.TryGetValue(key, out var v) ? v as string : null;
 
         static long Number(IDictionary<string, object> request, string key) =>
-            request.TryGetValue(key, out var v) && v != null ? Convert.ToInt64(v is string s ? long.Parse(s) : v) : 0;
+            request.TryGetValue(key, out var v) && v != null ? Convert.ToInt64(v) : 0;
 
         IDictionary<string, object> Reply(IDictionary<string, object> request, params (string key, object value)[] fields)
         {
