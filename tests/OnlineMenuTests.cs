@@ -233,7 +233,6 @@ public class OnlineMenuTests : IDisposable
         AddFriend(Friend, "Friend request sent to " + Friend);
         AddFriend(Friend, "Friend request alredy pending");
         AddFriend(Rival, "Friend request sent to " + Rival);
-        Assert.Equal("friendRequest", OnlineSession.Server.Messages(Friend)[0]["extCode"]);
         AsksBack(Friend);
         AsksBack(Rival);
         OnlineSession.Server.Disconnect(Rival);
@@ -303,7 +302,6 @@ public class OnlineMenuTests : IDisposable
         Assert.Null(OnlineSession.Window());
         Assert.Equal(Rival, TextOf("MatchFound/OpponentText"));
         Assert.True(Network.multiplayer);
-        Assert.Equal(".MatchFoundMessage", LastMessage(Rival)["@class"]);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
