@@ -12,7 +12,7 @@ namespace UnityEngine
         public void SetTrigger(string name) => triggers.Add(name);
         public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value) => values[name] = value;
-        public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
+        public bool GetBool(string name) => values.TryGetValue(name, out var v) ? v is bool b && b : triggers.Contains(name); // a set trigger reads true, as in Unity
         public void SetInteger(string name, int value) => values[name] = value;
         public void Rebind() { values.Clear(); triggers.Clear(); }
     }
