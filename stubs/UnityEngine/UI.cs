@@ -17,9 +17,7 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] Text m_TextComponent;
-        public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; } // stand-in only
-        public string text { get => m_Text; set { m_Text = value ?? ""; if (m_TextComponent) m_TextComponent.text = m_Text; } }
+        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 
     public class Image : Graphic
