@@ -24,7 +24,7 @@ public class GameMenuTests
         Session.Frame();
     }
 
-    // A press, a drag by (dx, dy) and a release of the pointer, away from the map and the panels; one frame more
+    // A press, a drag by (dx, dy) and a release of the pointer, away from the units and the panels; one frame more
     // lets every script read the swipe
     internal static void Swipe(float dx, float dy)
     {
