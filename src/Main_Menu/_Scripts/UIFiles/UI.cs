@@ -193,6 +193,7 @@ public class UI : MonoBehaviour {
 			network.playerName = accountDetails.PlayerName;
 			network.playerID = accountDetails.PlayerId;
 			StartCoroutine (OnlineOrNot());
+			UpdateMyLeaderboardRatings ();
 			buttons.SetActive (true);
 			creditsButton.SetActive (true);
 		} else {
