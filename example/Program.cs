@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 // Plays a short offline session from the first scene, as Unity's player runs the game, and prints what the game shows;
-// with "online", the start menu's online jobs against the stand-in of the game's server (OnlineSession)
+// with "online", the start menu's online jobs against the stand-in of the game's server (OnlineSession), then a
+// multiplayer match against another player's game (MatchSession)
 static class Program
 {
     static int Main(string[] args)
@@ -51,6 +52,8 @@ static class Program
             OnlineSession.Friends();
             Console.WriteLine("-- challenges");
             OnlineSession.Challenges();
+            MatchSession.OnShown = OnlineSession.OnShown;
+            MatchSession.Play(part => Console.WriteLine("-- " + part));
         }
         catch (Exception e)
         {
