@@ -77,6 +77,14 @@ public class MatchTests : IDisposable
         MatchSession.Run(0.5f);
     }
 
+    // the opponent's game sends thirty Giants into the first wave
+    static void KingFallsToTheOpponentsSends()
+    {
+        MatchSession.OpponentSends[11] = 30;
+        Assert.True(MatchSession.Run(() => GameObject.Find("GameOverScreen") != null, 200f));
+        Assert.True(Session.King.Hitpoint < 0);
+    }
+
     static void Surrender()
     {
         Session.Click("SettingsButton");
@@ -182,7 +190,9 @@ public class MatchTests : IDisposable
         foreach (bool won in new[] { true, true, false, false, false })
         {
             StartMatch();
-            if (won) OpponentKingFalls(); else Surrender();
+            if (won) OpponentKingFalls();
+            else if (ratings.Count == 2) KingFallsToTheOpponentsSends();
+            else Surrender();
             Assert.Equal(won ? "Victory!" : "Defeat", TextOf("VictoryOrDefeatText"));
             Assert.Equal(won, GameObject.Find("ContinueBtn").GetComponent<Button>().interactable);
             Assert.Equal(won ? "Alive" : "Dead", Got(2).Last().Data.GetString(13));
