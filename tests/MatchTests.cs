@@ -19,7 +19,6 @@ public class MatchTests : IDisposable
     public MatchTests()
     {
         EngineLoop.Reset();
-        ClearListeners();
         OnlineSession.Start();
         OnlineSession.Register();
         OnlineSession.LogIn();
@@ -29,16 +28,6 @@ public class MatchTests : IDisposable
     {
         GS.Service = null;
         GS.Reset();
-        ClearListeners();
-    }
-
-    // menus and network managers of earlier tests are gone without OnDestroy (EngineLoop.Reset): so are their listeners
-    static void ClearListeners()
-    {
-        ChallengeIssuedMessage.Listener = null;
-        ScriptMessage.Listener = null;
-        MatchNotFoundMessage.Listener = null;
-        MatchFoundMessage.Listener = null;
     }
 
     static NetworkScript Network => GameObject.Find("NetworkManager").GetComponent<NetworkScript>();

@@ -18,7 +18,6 @@ public class OnlineMenuTests : IDisposable
     public OnlineMenuTests()
     {
         EngineLoop.Reset();
-        ClearListeners();
         OnlineSession.Start();
     }
 
@@ -26,16 +25,6 @@ public class OnlineMenuTests : IDisposable
     {
         GS.Service = null;
         GS.Reset();
-        ClearListeners();
-    }
-
-    // menus of earlier tests are gone without OnDestroy (EngineLoop.Reset): their static listeners go with them
-    static void ClearListeners()
-    {
-        ChallengeIssuedMessage.Listener = null;
-        ScriptMessage.Listener = null;
-        MatchNotFoundMessage.Listener = null;
-        MatchFoundMessage.Listener = null;
     }
 
     static NetworkScript Network => GameObject.Find("NetworkManager").GetComponent<NetworkScript>();

@@ -58,10 +58,10 @@ namespace UnityEngine
             while (Time.unscaled < end) Frame();
         }
 
-        // stand-in only
+        // stand-in only: the application quits (every object is destroyed, OnDestroy runs) and starts again
         public static void Reset()
         {
-            foreach (var g in objects) { g.dead = true; foreach (var c in g.comps) c.dead = true; }
+            foreach (var g in objects.ToArray()) if (g.transform.p == null) DestroyNow(g);
             objects.Clear();
             coroutines.Clear();
             destroys.Clear();
