@@ -18,15 +18,19 @@ public static class Prefabs
     public static int[] WaveAmounts;
 
     // One line per legionnaire, tiers 0 to 5 of each team:
-    // name price hitpoints damage range attackSpeed damageType armorType | upgrade name, ability of the upgrade (Type:field=value,...)
+    // name price hitpoints damage range attackSpeed damageType armorType | upgrade name, abilities of the upgrade | abilities of the legionnaire
+    // (an ability: Type:field=value,...; a list value: a/b; @name: the summon prefab or @SpellEffect)
     static readonly string[][] Teams = {
         new[] { // Human
-            "Footman     50  300  16  8 1.0 Normal   Heavy    | Captain   DamageBlock:blockValue=4,blockPercentage=0.2,procChance=0.3",
-            "Archer      70  160  14 25 1.2 Piercing Medium   | Marksman  Crit:critChance=0.2,damageMultiplier=2",
-            "Priest      90  170  12 22 1.4 Magic    Light    | Bishop    Heal:healAmount=40,cooldown=6",
-            "Knight     120  420  20  8 1.1 Normal   Heavy    | Paladin   Thorns:returnPercentage=0.1,returnValue=3",
-            "Mage       150  240  30 24 1.6 Magic    Light    | Archmage  Splash:aoePercentage=0.4,aoeRange=6",
-            "Champion   200  700  36  9 1.0 Chaos    Hero     | Warlord   Stun:stunDuration=1,stunChance=0.2" },
+            "Footman     50  300  16  8 1.0 Normal   Heavy    | Captain   DamageBlock:blockValue=4,blockPercentage=0.2,procChance=0.3 LeadershipAura:auramodifier=0.25 CommandAura",
+            "Archer      70  160  14 25 1.2 Piercing Medium   | Marksman  Crit:critChance=0.2,damageMultiplier=2 | SplitShot:splitTargets=2",
+            "Priest      90  170  12 22 1.4 Magic    Light    | Bishop    Heal:healAmount=40,cooldown=6 SuperiorHealingAura:healPerSecond=4 MindControl:cooldown=20,hpXIncrease=1.5,damageXIncrease=1.5,sizeXIncrease=1.2"
+                + " | GreaterHeal:healAmount=30,cooldown=5,hotDuration=3,hotHeal=4 BuffRandomUnit:procChance=0.5,stats=AttackSpeed/MovementSpeed,amount=0.3/0.3,duration=5,cooldown=8",
+            "Knight     120  420  20  8 1.1 Normal   Heavy    | Paladin   Thorns:returnPercentage=0.1,returnValue=3 Smite:damage=40,cooldown=6 | ShieldWall:threshold=0.5,damageReduction=0.5,reducedAttackDamage=0.25",
+            "Mage       150  240  30 24 1.6 Magic    Light    | Archmage  Splash:aoePercentage=0.4,aoeRange=6 Summon:summonObject=@WaterElemental,cooldown=10,castTime=1"
+                + " | RainOfFire:damagePerSecond=10,duration=3,aoeRange=6,cooldown=8",
+            "Champion   200  700  36  9 1.0 Chaos    Hero     | Warlord   Stun:stunDuration=1,stunChance=0.2 Illusions:chanceOnHit=0.25,healtpointPercentage=0.5,damagePercentage=0.5"
+                + " | Coupdegrace:critChance=0.2,attackSpeedMultiplier=0.05,damageMultiplier=3" },
         new[] { // Orc
             "Grunt       55  260  12  8 1.1 Normal   Medium   | Berserker ChanceOnHitAttackspeed:chanceOnHit=0.2,attackspeedMultiplier=0.5,buffDuration=4",
             "Spearman    75  180  15 24 1.3 Piercing Medium   | Headhunter DoubleStrike:procChance=0.2,strikeCount=3",
@@ -36,7 +40,8 @@ public static class Prefabs
             "Tauren     210  760  38  9 1.2 Siege    Fortified | Chieftain Stun:stunDuration=1,stunChance=0.2" },
         new[] { // Nature
             "Treant      50  240  10  8 1.0 Normal   Fortified | Ent      Thorns:returnPercentage=0.1,returnValue=2",
-            "Sprite      70  150  14 24 1.1 Magic    Light    | Fairy     Crit:critChance=0.15,damageMultiplier=2",
+            "Sprite      70  150  14 24 1.1 Magic    Light    | Fairy     Crit:critChance=0.15,damageMultiplier=2"
+                + " | ChanceOnHitSummon:unitToSummon=@TreantSapling,chanceOnHit=0.2,healtpointPercentage=0.5,damagePercentage=0.5",
             "Druid       95  180  13 22 1.4 Magic    Medium   | Archdruid HealingAura:healPerSecond=3",
             "Bear       125  450  21  8 1.2 Normal   Heavy    | Ursa      Lifesteal:lifestealPercentage=0.15",
             "Hydra      160  300  28 23 1.5 Piercing Medium   | Wyrm      Splash:aoePercentage=0.3,aoeRange=6",
@@ -44,7 +49,8 @@ public static class Prefabs
         new[] { // Undead
             "Ghoul       50  200  13  8 0.9 Normal   Light    | Abomination Lifesteal:lifestealPercentage=0.2",
             "Skeleton    70  160  15 24 1.2 Piercing Medium   | Ranger    Crit:critChance=0.2,damageMultiplier=1.8",
-            "Acolyte     90  170  12 22 1.4 Magic    Light    | Cultist   DamageOverTime:duration=3,damagePerTick=3,bleed=true",
+            "Acolyte     90  170  12 22 1.4 Magic    Light    | Cultist   DamageOverTime:duration=3,damagePerTick=3,bleed=true"
+                + " | Necromancy:summonObject=@RisenSkeleton,cooldown=8,castTime=1",
             "Wraith     120  380  22  8 1.1 Chaos    Medium   | Banshee   ChanceOnHitAttackspeed:chanceOnHit=0.2,attackspeedMultiplier=0.5,buffDuration=4",
             "Lich       160  260  30 24 1.6 Magic    Light    | Archlich  Splash:aoePercentage=0.4,aoeRange=6",
             "Dreadlord  210  720  37  9 1.0 Chaos    Hero     | Nightlord DoubleStrike:procChance=0.25,strikeCount=3" },
@@ -66,6 +72,20 @@ public static class Prefabs
         "Drake    260  19 18 1.2 Chaos    Medium     8 | 120 12",
         "Giant    420  22  6 1.5 Siege    Fortified  9 | 130 13",
     };
+    // Abilities of a kind of wave minion (not of the boss or the sends)
+    static readonly Dictionary<string, string> MinionAbilities = new Dictionary<string, string> {
+        { "Golem", "SplitOnDeath:splitInto=@Rockling,amountOfSpawns=2" },
+        { "Giant", "Stomp:stompDuration=1.5,chanceToStomp=0.3,stompRadius=8,stompDamage=10,stunAnimation=@SpellEffect" },
+    };
+    // Units that abilities summon or split into: legionnaires, and the minion a Golem splits into
+    static readonly string[] SummonUnits = {
+        "WaterElemental 300 18 20 1.3 Magic  Light",
+        "RisenSkeleton  150 12  8 1.1 Normal Medium",
+        "TreantSapling  120  8  8 1.0 Normal Fortified",
+    };
+    static readonly string Rockling = "Rockling  50  5  6 1.0 Normal Fortified 1";
+    static readonly Dictionary<string, GameObject> Named = new Dictionary<string, GameObject>();
+
     // Minions per wave; wave w spawns minion kind w % 12, stronger every round of twelve; the last wave is a single boss
     static readonly int[] Amounts = { 8, 8, 10, 10, 10, 8, 10, 10, 12, 8, 10, 8, 10, 10, 12, 12, 12, 10, 12, 12, 14, 10, 12, 10, 12, 12, 14, 14, 14, 1 };
 
@@ -110,6 +130,15 @@ public static class Prefabs
         AccountDetails = Go("AccountDetails", misc);
         AccountDetails.AddComponent<global::AccountDetails>();
 
+        Named["SpellEffect"] = Effect;
+        Transform summons = Go("Summons", Root.transform).transform;
+        foreach (string line in SummonUnits)
+        {
+            string[] u = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            Named[u[0]] = Unit(u[0], "Legionnaire", 0, F(u[1]), F(u[2]), int.Parse(u[3]), F(u[4]), u[5], u[6], summons);
+        }
+        Named["Rockling"] = Minion("Rockling", Rockling.Split(' ', StringSplitOptions.RemoveEmptyEntries), 1f, summons);
+
         Upgrades = Go("Upgrades", Root.transform).transform;
         Transform[] teams = new Transform[4];
         string[] teamNames = { "HumanTeam", "OrcTeam", "NatureTeam", "UndeadTeam" };
@@ -135,6 +164,7 @@ public static class Prefabs
             string name = boss ? "Dragon King" : rounds[w / Minions.Length] + m[0];
             WaveMinions[w] = Minion(name, m, boss ? 40f * scale : scale, Waves);
             if (boss) Set(WaveMinions[w].GetComponent<BaseBehaviour>(), "boss", true);
+            else if (MinionAbilities.TryGetValue(m[0], out string ability)) Ability(WaveMinions[w], ability);
         }
         foreach (string line in Minions)
         {
@@ -156,9 +186,11 @@ public static class Prefabs
         int range = int.Parse(f[4]);
         GameObject upgrade = Unit(up[0], "Legionnaire", (int)(price * 1.5f), hp * 1.6f, damage * 1.6f, range, F(f[5]), f[6], f[7], Upgrades);
         Set(upgrade.AddComponent<UpgradesScript>(), "sell", Sell);
-        if (up.Length > 1) Ability(upgrade, up[1]);
+        for (int i = 1; i < up.Length; i++) Ability(upgrade, up[i]);
         GameObject unit = Unit(f[0], "Legionnaire", price, hp, damage, range, F(f[5]), f[6], f[7], team);
         Set(unit.AddComponent<UpgradesScript>(), ("list", new List<GameObject> { upgrade }), ("sell", Sell));
+        if (parts.Length > 2)
+            foreach (string ability in parts[2].Split(' ', StringSplitOptions.RemoveEmptyEntries)) Ability(unit, ability);
         return unit;
     }
 
@@ -189,6 +221,8 @@ public static class Prefabs
             ("attackSpeed", attackSpeed), ("damagetype", damageType), ("armortype", armorType), ("price", price),
             ("aggroRange", tag == "Legionnaire" ? 30 : 20), ("healthBar", fill), ("bountyText", BountyText), ("projectile", Projectile),
             ("projectileSpeed", 40f), ("projectileYOffset", 2f));
+        // where a minion walks while no legionnaire is in range
+        if (tag == "Minion") Set(go.GetComponent<BaseBehaviour>(), "nextWayPoint", KingPosition);
         return go;
     }
 
@@ -203,9 +237,21 @@ public static class Prefabs
             foreach (string pair in parts[1].Split(','))
             {
                 string[] kv = pair.Split('=');
-                Set(ability, kv[0], kv[1]);
+                Set(ability, kv[0], Value(ability, kv[0], kv[1]));
             }
         if (type == typeof(Stun)) Set(ability, "stunAnimation", Effect);
+    }
+
+    // An inspector value: a prefab (@name), a list (a/b) or a plain value
+    static object Value(Component ability, string field, string value)
+    {
+        if (value.StartsWith("@")) return Named[value.Substring(1)];
+        Type type = null;
+        for (Type t = ability.GetType(); type == null && t != null; t = t.BaseType)
+            type = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.FieldType;
+        if (type == typeof(string[])) return value.Split('/');
+        if (type == typeof(float[])) return Array.ConvertAll(value.Split('/'), F);
+        return value;
     }
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);

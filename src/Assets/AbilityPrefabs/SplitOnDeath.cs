@@ -20,7 +20,7 @@ public class SplitOnDeath : Ability
         for (int i = 0; i < amountOfSpawns; i++)
         {
             active = Instantiate(splitInto, transform.position + new Vector3(2 - i * 2, 0, 0), Quaternion.identity);
-            active.transform.parent = gameObject.transform;
+            active.transform.parent = gameObject.transform.parent;
         }
     }
 }

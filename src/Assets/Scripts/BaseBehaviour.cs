@@ -111,7 +111,6 @@ public class BaseBehaviour : MonoBehaviour
 
     [NonSerialized]
     public int wayPointNumber = 0;
-    [NonSerialized]
     public Vector3 nextWayPoint;
     [NonSerialized]
     public bool alreadyDiedOnce = false;
@@ -485,7 +484,7 @@ public class BaseBehaviour : MonoBehaviour
             attackersTag = attacker.tag;
 
             ratio = DamageRatios.calculate(damageType, this.ArmorType);
-            calibratedDamage = damage * ratio * this.DamageModifier * (attacker.GetComponent<BaseBehaviour>().damageMultiplier);
+            calibratedDamage = damage * ratio * this.DamageModifier;
         }
         else
         {
