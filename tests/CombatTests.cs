@@ -31,7 +31,7 @@ public class CombatTests
             foreach (BaseBehaviour u in units.Concat(Minions()))
                 if (u != null && u.startDone)
                 {
-                    if (last.TryGetValue(u, out float hp) && hp != u.Hitpoint && !u.alreadyDiedOnce) changes.Add((u, u.Hitpoint - hp));
+                    if (last.TryGetValue(u, out float hp) && hp != u.Hitpoint) changes.Add((u, u.Hitpoint - hp));
                     last[u] = u.Hitpoint;
                 }
             Session.Frame();
@@ -40,10 +40,11 @@ public class CombatTests
         return changes;
     }
 
-    // A change made of whole hits of the given sizes (a few at once)
-    public static bool Hits(float change, params float[] hits) =>
-        Enumerable.Range(0, (int)Math.Pow(4, hits.Length)).Any(n =>
-            Math.Abs(-change - hits.Select((h, i) => h * (n / (int)Math.Pow(4, i) % 4)).Sum()) < 0.01f);
+    // A loss made of up to four whole hits of the given sizes
+    public static bool Hits(float change, params float[] hits) => Sum(-change, hits, 0, 4);
+
+    static bool Sum(float left, float[] hits, int i, int n) =>
+        Math.Abs(left) < 0.01f || (n > 0 && i < hits.Length && left > 0 && (Sum(left - hits[i], hits, i, n - 1) || Sum(left, hits, i + 1, n)));
 
     [Fact]
     public void MinionsWalkToTheKingWhoKillsTheLeaksForHalfBounty()

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+using Xunit;
+using static CombatTests;
+
+// Job 18: each ability and unit script on a unit of the example's prefabs, fought in an offline Human game;
+// expected effects follow each script's own rules
+[Collection("Engine")]
+public class AbilityTests
+{
+    public AbilityTests()
+    {
+        EngineLoop.Reset();
+        Session.Start();
+        Session.PlayOffline();
+        Session.StartSinglePlayerHuman();
+        Session.Bank.AddGold(3000);
+    }
+
+    // Clicks a placed legionnaire, its upgrade in the build panel and the confirm entry; returns the upgraded legionnaire
+    static BaseBehaviour Upgrade(GameObject unit)
+    {
+        Transform slot = unit.transform.parent;
+        Session.ClickAt(unit.transform.position);
+        GameObject icon = GameObject.FindWithTag("buildOverlay").transform.Find("Panel/Icons/0").GetChild(0).gameObject;
+        Session.PointerClick(icon);
+        Session.PointerClick(icon);
+        return slot.GetChild(0).GetComponent<BaseBehaviour>();
+    }
+
+    static BaseBehaviour Place(int tier) => Session.PlaceLegionnaire(tier).GetComponent<BaseBehaviour>();
+
+    static float Ratio(DamageType damage, BaseBehaviour target) => DamageRatios.calculate(damage, target.ArmorType);
+
+    // Starts the given wave (its number less one, as the DebugScript's start wave sets it)
+    static void StartWave(int wave)
+    {
+        Session.Flow.WaveNumber = wave - 1;
+        Session.Click("NextWaveBtn");
+    }
+
+    // The texts of the pop-ups (bounty, crit and heal numbers) shown in a frame, by colour
+    static IEnumerable<(string text, Color color)> PopUps() =>
+        GameObject.Find("RandomStuff").GetComponentsInChildren<TextMesh>().Select(t => (t.text, t.color));
+
+    [Fact]
+    public void OnHitCritCoupDeGraceStunAndShieldWall()
+    {
+        BaseBehaviour marksman = Upgrade(Session.PlaceLegionnaire(1));
+        BaseBehaviour champion = Place(5);
+        BaseBehaviour warlord = Upgrade(Session.PlaceLegionnaire(5));
+        BaseBehaviour knight = Place(3);
+        var stunned = new HashSet<BaseBehaviour>();
+        var unstunned = new HashSet<BaseBehaviour>();
+        var popUps = new HashSet<(string, Color)>();
+        var knightHitpoints = new HashSet<float>();
+        StartWave(8); // ten Trolls, Heavy armor
+
+        var changes = Watch(new[] { knight }, () =>
+        {
+            foreach (BaseBehaviour troll in Minions().Where(b => !b.alreadyDiedOnce))
+                if (troll.Froozen) stunned.Add(troll); else if (stunned.Contains(troll)) unstunned.Add(troll);
+            popUps.UnionWith(PopUps());
+            knightHitpoints.Add(knight.Hitpoint);
+        });
+
+        BaseBehaviour aTroll = Session.Flow.transform.GetChild(0).GetComponent<MinionSpawner>().minions[7].GetComponent<BaseBehaviour>();
+        // the marksman's crit doubles, the champion's coup de grace triples, each once (not squared)
+        float arrow = marksman.BaseDamage * Ratio(DamageType.Piercing, aTroll), blow = champion.BaseDamage;
+        var trollLosses = changes.Where(c => c.unit != knight).Select(c => c.change).ToList();
+        Assert.Contains(trollLosses, c => Hits(c, 2 * arrow));
+        Assert.Contains(trollLosses, c => Hits(c, 3 * blow));
+        float sword = 20f * Ratio(DamageType.Normal, aTroll); // the knight's, three quarters of it behind his shield wall
+        Assert.All(trollLosses, c => Assert.True(Hits(c, arrow, 2 * arrow, blow, 3 * blow, warlord.BaseDamage, warlord.BaseDamage / 2, sword, 0.75f * sword, 45f), "troll lost " + c));
+        Assert.Contains(((int)(2 * arrow)).ToString(), popUps.Where(p => p.Item2.Equals(Color.red)).Select(p => p.Item1));
+        // each blow of the champion shortens his next wait by 5%
+        double n = Math.Log(champion.bonusAttackSpeedMultiplier) / Math.Log(0.95);
+        Assert.True(n >= 1 && Math.Abs(n - Math.Round(n)) < 1e-3, "multiplier " + champion.bonusAttackSpeedMultiplier);
+        // the knight's shield wall, at half his hitpoints: back to half, half the damage taken, three quarters of his own
+        float trollHit = aTroll.BaseDamage * Ratio(DamageType.Normal, knight);
+        Assert.True(knight.MyBuffs.ShieldWall);
+        Assert.Contains(knight.MaxHitpoint * 0.5f, knightHitpoints);
+        Assert.Equal(0.5f, knight.DamageModifier);
+        Assert.Equal(15f, knight.BaseDamage);
+        Assert.Contains(changes, c => c.unit == knight && Hits(c.change, trollHit / 2));
+        Assert.Single(changes.Where(c => c.unit == knight && !Hits(c.change, trollHit, trollHit / 2))); // the hit that set him to half
+        // the warlord's stun freezes a troll, which walks again a second later
+        Assert.NotEmpty(unstunned);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void HealsAndAurasStrengthenAndRestoreAllies()
+    {
+        BaseBehaviour captain = Upgrade(Session.PlaceLegionnaire(0));
+        BaseBehaviour priest = Place(2);
+        BaseBehaviour bishop = Upgrade(Session.PlaceLegionnaire(2));
+        BaseBehaviour knight = Place(3);
+        BaseBehaviour[] units = { captain, priest, bishop, knight };
+        float[] attackSpeeds = units.Select(u => u.AttackSpeed).ToArray();
+        var buffed = new HashSet<string>();
+        var regens = new HashSet<float>();
+        var popUps = new HashSet<(string, Color)>();
+        Action look = () =>
+        {
+            for (int i = 0; i < units.Length; i++)
+            {
+                if (units[i].MyBuffs.ASBuffActive && Math.Abs(units[i].AttackSpeed - attackSpeeds[i] * 0.7f) < 1e-4) buffed.Add("AttackSpeed");
+                if (units[i].MyBuffs.MSBuffActive && Math.Abs(units[i].GetComponent<NavMeshAgent>().speed - 4f * 0.7f) < 1e-4) buffed.Add("MovementSpeed");
+                regens.Add(units[i].HpReg);
+            }
+            popUps.UnionWith(PopUps());
+        };
+        for (int i = 0; i < 20 / EngineLoop.StepSeconds; i++) { Session.Frame(); look(); }
+
+        // the captain's leadership aura: a quarter of each one's base damage as bonus; the bishop's aura: 4 hitpoints a second
+        Assert.All(units, u => Assert.Equal(u.BaseDamage * 0.25f, u.BonusDamage, 4));
+        Assert.All(units, u => Assert.Equal(4f, u.HpReg));
+        // the priest's buff: 30% shorter attack wait or slower walk of himself or an ally for a while
+        Assert.NotEmpty(buffed);
+
+        StartWave(8);
+        Watch(units, look);
+
+        // heals as green pop-ups: the priest's greater heal (30, then 4 a second for 3 seconds on top of the aura), the bishop's heal (40)
+        var heals = popUps.Where(p => p.Item2.Equals(Color.green)).Select(p => p.Item1).ToList();
+        Assert.Contains("30", heals);
+        Assert.Contains("40", heals);
+        Assert.Contains(8f, regens);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+}
