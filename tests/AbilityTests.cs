@@ -132,4 +132,59 @@ public class AbilityTests
         Assert.Contains(8f, regens);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void SummonsIllusionsMindControlAndSplits()
+    {
+        BaseBehaviour archmage = Upgrade(Session.PlaceLegionnaire(4));
+        BaseBehaviour warlord = Upgrade(Session.PlaceLegionnaire(5));
+        BaseBehaviour bishop = Upgrade(Session.PlaceLegionnaire(2));
+        BaseBehaviour golem = Session.Flow.transform.GetChild(0).GetComponent<MinionSpawner>().minions[5].GetComponent<BaseBehaviour>();
+        Transform grid = archmage.transform.parent.parent;
+        var units = new Dictionary<BaseBehaviour, (string name, Transform parent, float max, float damage, string tag, bool illusions)>();
+        var rocklings = new HashSet<BaseBehaviour>();
+        int gold = Session.Bank.Gold, goldForControl = 0;
+        StartWave(6); // eight Golems, which split in two on death
+
+        var changes = Watch(new BaseBehaviour[0], () =>
+        {
+            if (grid) foreach (Transform slot in grid) foreach (Transform unit in slot)
+                {
+                    BaseBehaviour u = unit.GetComponent<BaseBehaviour>();
+                    if (u.name.StartsWith("Rockling")) rocklings.Add(u);
+                    if (goldForControl == 0 && u.mindcontrolled) goldForControl = Session.Bank.Gold - gold;
+                    units[u] = (u.name, slot, u.MaxHitpoint, u.BaseDamage, u.tag, u.GetComponent<Illusions>() != null);
+                }
+            gold = Session.Bank.Gold;
+            rocklings.UnionWith(Minions().Where(m => m.name.StartsWith("Rockling")));
+        });
+
+        // the archmage's summon: a water elemental beside him, fighting on his side
+        var elementals = units.Values.Where(u => u.name == "WaterElemental").ToList();
+        Assert.NotEmpty(elementals);
+        Assert.All(elementals, e => Assert.Same(units[archmage].parent, e.parent));
+        Assert.Contains(changes, c => c.unit.name == "Golem" && Hits(c.change, elementals[0].damage * Ratio(DamageType.Magic, golem)));
+        // the warlord's illusion: half his hitpoints and damage, without the illusion ability
+        var illusion = units.First(u => u.Value.name == "Warlord" && u.Key != warlord).Value;
+        Assert.Equal(units[warlord].max / 2, illusion.max);
+        Assert.Equal(units[warlord].damage / 2, illusion.damage);
+        Assert.False(illusion.illusions);
+        // the bishop's mind control: a golem on his side, half again as strong, its bounty paid; gone when the wave is over
+        var controlled = units.Where(u => u.Value.name == "Golem").ToList();
+        Assert.NotEmpty(controlled);
+        Assert.All(controlled, c => Assert.Equal("Legionnaire", c.Value.tag));
+        Assert.All(controlled, c => Assert.Same(units[bishop].parent, c.Value.parent));
+        Assert.All(controlled, c => Assert.Equal(golem.MaxHitpoint * 1.5f, c.Value.max));
+        Assert.Equal(golem.Price, goldForControl);
+        // golems split into two rocklings each, counted among the minions left: the wave ends when the last of them dies
+        Assert.Equal(0, rocklings.Count % 2);
+        Assert.True(rocklings.Count >= 2 * (8 - controlled.Count));
+        Assert.Contains(changes, c => rocklings.Contains(c.unit));
+        Assert.Equal(8 - controlled.Count + rocklings.Count, Session.Flow.EnemiesKilled + Session.Flow.EnemiesLeaked);
+        Assert.Equal(0, Session.Bank.MinionsLeft);
+        Session.Frames(1.5f);
+        Assert.Empty(Minions());
+        Assert.All(controlled, c => Assert.True(c.Key == null));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -21,6 +21,7 @@ public class SplitOnDeath : Ability
         {
             active = Instantiate(splitInto, transform.position + new Vector3(2 - i * 2, 0, 0), Quaternion.identity);
             active.transform.parent = gameObject.transform.parent;
+            GameObject.Find("ResourcePanel").GetComponent<ResourceHandler>().UpdateMinionsLeft(1);
         }
     }
 }

@@ -583,6 +583,11 @@ public class BaseBehaviour : MonoBehaviour
 
         Destroy(ownCollider);
 
+        if (splitOnDeathScript != null)
+        {
+            splitOnDeathScript.OnDeathSplit();
+        }
+
         if (transform.tag == "Minion")
         {
             bank.UpdateMinionsLeft(-1);
@@ -626,11 +631,6 @@ public class BaseBehaviour : MonoBehaviour
         click.StopDeadTooltip(this.gameObject);
         //General Method. Stops all coroutines in all scripts and initiates death-animation, aswell as disables stats.
         DisableScripts();
-
-        if (splitOnDeathScript != null)
-        {
-            splitOnDeathScript.OnDeathSplit();
-        }
 
         int anim = UnityEngine.Random.Range(1, 3);
         ownAnimator.SetTrigger("death" + anim);
