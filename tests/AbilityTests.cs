@@ -187,4 +187,41 @@ public class AbilityTests
         Assert.All(controlled, c => Assert.True(c.Key == null));
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void AreaEffectsSplashStompRainOfFireAndSplitShot()
+    {
+        BaseBehaviour archer = Place(1);
+        BaseBehaviour mage = Place(4);
+        BaseBehaviour archmage = Upgrade(Session.PlaceLegionnaire(4));
+        BaseBehaviour[] units = { archer, mage, archmage };
+        BaseBehaviour giant = Session.Flow.transform.GetChild(0).GetComponent<MinionSpawner>().minions[11].GetComponent<BaseBehaviour>();
+        var arrows = new HashSet<ProjectileBehaviour>();
+        var volleys = new List<int>();
+        var stunned = new HashSet<BaseBehaviour>();
+        StartWave(12); // eight Giants, which stomp
+
+        var changes = Watch(units, () =>
+        {
+            var shot = GameObject.Find("RandomStuff").GetComponentsInChildren<ProjectileBehaviour>().Where(p => p.Attacker == archer.gameObject && arrows.Add(p));
+            volleys.Add(shot.Count());
+            stunned.UnionWith(units.Where(u => u.Froozen && !u.alreadyDiedOnce));
+        }, 120f);
+
+        // per hit on a giant (Fortified): the mage's rain of fire (10 Magic a second), the archmage's splash (40% of his damage
+        // around his target), besides the archer's, mage's, archmage's and his water elemental's own hits and the king's
+        float magic = Ratio(DamageType.Magic, giant), rain = 10f * magic, splash = archmage.BaseDamage * 0.4f * magic;
+        var giantLosses = changes.Where(c => c.unit.name == "Giant").Select(c => c.change).ToList();
+        Assert.Contains(giantLosses, c => Math.Abs(c + rain) < 0.01f);
+        Assert.Contains(giantLosses, c => Math.Abs(c + splash) < 0.01f);
+        Assert.All(giantLosses, c => Assert.True(Hits(c, archer.BaseDamage * Ratio(DamageType.Piercing, giant), mage.BaseDamage * magic,
+            archmage.BaseDamage * magic, 18f * magic, splash, rain, 45f), "giant lost " + c));
+        // the archer's split shot: two more arrows at the next minions in range with each shot
+        Assert.Equal(3, volleys.Max());
+        // a giant's stomp: 10 Chaos damage to the legionnaires around it, frozen for a while
+        Assert.Contains(changes, c => units.Contains(c.unit) && Hits(c.change, 10f));
+        Assert.All(changes.Where(c => units.Contains(c.unit)), c => Assert.True(Hits(c.change, giant.BaseDamage * Ratio(DamageType.Siege, c.unit), 10f), c.unit.name + " lost " + c.change));
+        Assert.NotEmpty(stunned);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

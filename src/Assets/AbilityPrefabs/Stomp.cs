@@ -106,7 +106,6 @@ public class Stomp : Ability
 
         if (alreadyStomped == false)
         {
-            alreadyStomped = true;
             float chance = Random.Range(0f, 1f);
 
             if (chance <= chanceToStomp)
@@ -145,6 +144,7 @@ public class Stomp : Ability
                                 col.GetComponent<NavMeshAgent>().ResetPath();
                             }
 
+                            alreadyStomped = true;
                             StartCoroutine(waitBeforeUnFreeze(baseBehaviour));
                         }
                     }
@@ -174,6 +174,7 @@ public class Stomp : Ability
                                 col.GetComponent<NavMeshAgent>().ResetPath();
                             }
 
+                            alreadyStomped = true;
                             StartCoroutine(waitBeforeUnFreeze(baseBehaviour));
                         }
                     }
