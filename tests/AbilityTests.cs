@@ -224,4 +224,45 @@ public class AbilityTests
         Assert.NotEmpty(stunned);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    // The king's four spells, each bought with 150 ore in a game of its own; the goblins of the first wave walk up to him
+    [Fact]
+    public void KingSpellsThornsBounceHealAndConeOfFire()
+    {
+        float[] Leak(string spell, params float[] hits)
+        {
+            EngineLoop.Reset();
+            Session.Start();
+            Session.PlayOffline();
+            Session.StartSinglePlayerHuman();
+            Session.Bank.AddWood(100);
+            Session.Click(spell + "Button");
+            Assert.Equal(30, Session.Bank.Wood);
+            Session.Click("NextWaveBtn");
+            float[] losses = Watch(new BaseBehaviour[0]).Select(c => c.change).ToArray();
+            Assert.All(losses, c => Assert.True(Hits(c, hits.Append(45f).ToArray()), spell + ": goblin lost " + c));
+            Assert.Empty(EngineLoop.Exceptions);
+            return losses;
+        }
+        float goblinHit = 6f * DamageRatios.calculate(DamageType.Normal, ArmorType.Hero);
+
+        // thorns: 5 + 2% of the damage the king takes, back to the goblin that hit him (Chaos)
+        float thorns = 5f + 0.02f * goblinHit;
+        Assert.Contains(Leak("Thorns", thorns), c => Hits(c, thorns));
+        Assert.Equal("Thorns", Session.King.abilityName);
+        // bounce: the king's attack jumps on to three more goblins, 30% weaker each time
+        float[] bounces = { 45f * 0.7f, 45f * 0.7f * 0.7f, 45f * 0.7f * 0.7f * 0.7f };
+        float[] bounceLosses = Leak("Bounce", bounces);
+        Assert.All(bounces, b => Assert.Contains(bounceLosses, c => Hits(c, b)));
+        // cone of fire: 60 Magic damage to the goblins in front of him
+        float cone = 60f * DamageRatios.calculate(DamageType.Magic, ArmorType.Light);
+        Assert.Contains(Leak("ConeOfFire", cone), c => Hits(c, cone));
+        // heal: once he is below a quarter of his hitpoints, back to full
+        Leak("Heal");
+        BaseBehaviour king = Session.King;
+        king.Hitpoint = king.MaxHitpoint * 0.2f; // as earlier leaks would have worn him down
+        Session.Frames(1.5f);
+        Assert.Equal(king.MaxHitpoint, king.Hitpoint);
+        Assert.True(king.transform.GetChild(0).gameObject.activeSelf, "the heal effect");
+    }
 }
