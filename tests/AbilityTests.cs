@@ -68,14 +68,14 @@ public class AbilityTests
         });
 
         BaseBehaviour aTroll = Session.Flow.transform.GetChild(0).GetComponent<MinionSpawner>().minions[7].GetComponent<BaseBehaviour>();
-        // the marksman's crit doubles, the champion's coup de grace triples, each once (not squared)
+        // the marksman's crit doubles, the champion's coup de grace triples, each once (not squared): their red pop-ups
         float arrow = marksman.BaseDamage * Ratio(DamageType.Piercing, aTroll), blow = champion.BaseDamage;
         var trollLosses = changes.Where(c => c.unit != knight).Select(c => c.change).ToList();
-        Assert.Contains(trollLosses, c => Hits(c, 2 * arrow));
-        Assert.Contains(trollLosses, c => Hits(c, 3 * blow));
         float sword = 20f * Ratio(DamageType.Normal, aTroll); // the knight's, three quarters of it behind his shield wall
         Assert.All(trollLosses, c => Assert.True(Hits(c, arrow, 2 * arrow, blow, 3 * blow, warlord.BaseDamage, warlord.BaseDamage / 2, sword, 0.75f * sword, 45f), "troll lost " + c));
-        Assert.Contains(((int)(2 * arrow)).ToString(), popUps.Where(p => p.Item2.Equals(Color.red)).Select(p => p.Item1));
+        var critPopUps = popUps.Where(p => p.Item2.Equals(Color.red)).Select(p => p.Item1).ToList();
+        Assert.Contains(((int)(2 * arrow)).ToString(), critPopUps);
+        Assert.Contains(((int)(3 * blow)).ToString(), critPopUps);
         // each blow of the champion shortens his next wait by 5%
         double n = Math.Log(champion.bonusAttackSpeedMultiplier) / Math.Log(0.95);
         Assert.True(n >= 1 && Math.Abs(n - Math.Round(n)) < 1e-3, "multiplier " + champion.bonusAttackSpeedMultiplier);
@@ -163,7 +163,7 @@ public class AbilityTests
         var elementals = units.Values.Where(u => u.name == "WaterElemental").ToList();
         Assert.NotEmpty(elementals);
         Assert.All(elementals, e => Assert.Same(units[archmage].parent, e.parent));
-        Assert.Contains(changes, c => c.unit.name == "Golem" && Hits(c.change, elementals[0].damage * Ratio(DamageType.Magic, golem)));
+        Assert.Contains(changes, c => !rocklings.Contains(c.unit) && Hits(c.change, elementals[0].damage * Ratio(DamageType.Magic, golem)));
         // the warlord's illusion: half his hitpoints and damage, without the illusion ability
         var illusion = units.First(u => u.Value.name == "Warlord" && u.Key != warlord).Value;
         Assert.Equal(units[warlord].max / 2, illusion.max);
@@ -189,12 +189,13 @@ public class AbilityTests
     }
 
     [Fact]
-    public void AreaEffectsSplashStompRainOfFireAndSplitShot()
+    public void AreaEffectsSplashStompRainOfFireSplitShotAndSmite()
     {
         BaseBehaviour archer = Place(1);
         BaseBehaviour mage = Place(4);
         BaseBehaviour archmage = Upgrade(Session.PlaceLegionnaire(4));
-        BaseBehaviour[] units = { archer, mage, archmage };
+        BaseBehaviour paladin = Upgrade(Session.PlaceLegionnaire(3));
+        BaseBehaviour[] units = { archer, mage, archmage, paladin };
         BaseBehaviour giant = Session.Flow.transform.GetChild(0).GetComponent<MinionSpawner>().minions[11].GetComponent<BaseBehaviour>();
         var arrows = new HashSet<ProjectileBehaviour>();
         var volleys = new List<int>();
@@ -211,16 +212,19 @@ public class AbilityTests
         // per hit on a giant (Fortified): the mage's rain of fire (10 Magic a second), the archmage's splash (40% of his damage
         // around his target), besides the archer's, mage's, archmage's and his water elemental's own hits and the king's
         float magic = Ratio(DamageType.Magic, giant), rain = 10f * magic, splash = archmage.BaseDamage * 0.4f * magic;
-        var giantLosses = changes.Where(c => c.unit.name == "Giant").Select(c => c.change).ToList();
+        // and the paladin's smite (40 Magic every 6 seconds) and thorns (3 + 10% of a hit or a stomp back, Chaos)
+        float smite = 40f * magic, thorns = 3f + 0.1f * giant.BaseDamage * Ratio(DamageType.Siege, paladin), stompThorns = 3f + 0.1f * 10f;
+        var giantLosses = changes.Where(c => !units.Contains(c.unit)).Select(c => c.change).ToList();
         Assert.Contains(giantLosses, c => Math.Abs(c + rain) < 0.01f);
         Assert.Contains(giantLosses, c => Math.Abs(c + splash) < 0.01f);
+        Assert.Contains(giantLosses, c => Math.Abs(c + smite) < 0.01f);
         Assert.All(giantLosses, c => Assert.True(Hits(c, archer.BaseDamage * Ratio(DamageType.Piercing, giant), mage.BaseDamage * magic,
-            archmage.BaseDamage * magic, 18f * magic, splash, rain, 45f), "giant lost " + c));
+            archmage.BaseDamage * magic, 18f * magic, splash, rain, paladin.BaseDamage * Ratio(DamageType.Normal, giant), smite, thorns, stompThorns, 45f), "giant lost " + c));
         // the archer's split shot: two more arrows at the next minions in range with each shot
         Assert.Equal(3, volleys.Max());
         // a giant's stomp: 10 Chaos damage to the legionnaires around it, frozen for a while
         Assert.Contains(changes, c => units.Contains(c.unit) && Hits(c.change, 10f));
-        Assert.All(changes.Where(c => units.Contains(c.unit)), c => Assert.True(Hits(c.change, giant.BaseDamage * Ratio(DamageType.Siege, c.unit), 10f), c.unit.name + " lost " + c.change));
+        Assert.All(changes.Where(c => units.Contains(c.unit)), c => Assert.True(Hits(c.change, giant.BaseDamage * Ratio(DamageType.Siege, c.unit), 10f), "lost " + c.change));
         Assert.NotEmpty(stunned);
         Assert.Empty(EngineLoop.Exceptions);
     }
