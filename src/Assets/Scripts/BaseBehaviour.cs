@@ -111,7 +111,6 @@ public class BaseBehaviour : MonoBehaviour
 
     [NonSerialized]
     public int wayPointNumber = 0;
-    [NonSerialized]
     public Vector3 nextWayPoint;
     [NonSerialized]
     public bool alreadyDiedOnce = false;
@@ -485,7 +484,7 @@ public class BaseBehaviour : MonoBehaviour
             attackersTag = attacker.tag;
 
             ratio = DamageRatios.calculate(damageType, this.ArmorType);
-            calibratedDamage = damage * ratio * this.DamageModifier * (attacker.GetComponent<BaseBehaviour>().damageMultiplier);
+            calibratedDamage = damage * ratio * this.DamageModifier;
         }
         else
         {
@@ -584,6 +583,11 @@ public class BaseBehaviour : MonoBehaviour
 
         Destroy(ownCollider);
 
+        if (splitOnDeathScript != null)
+        {
+            splitOnDeathScript.OnDeathSplit();
+        }
+
         if (transform.tag == "Minion")
         {
             bank.UpdateMinionsLeft(-1);
@@ -627,11 +631,6 @@ public class BaseBehaviour : MonoBehaviour
         click.StopDeadTooltip(this.gameObject);
         //General Method. Stops all coroutines in all scripts and initiates death-animation, aswell as disables stats.
         DisableScripts();
-
-        if (splitOnDeathScript != null)
-        {
-            splitOnDeathScript.OnDeathSplit();
-        }
 
         int anim = UnityEngine.Random.Range(1, 3);
         ownAnimator.SetTrigger("death" + anim);
