@@ -264,6 +264,7 @@ public class EconomyTests
         Assert.Equal((reg + 30, bonus + 150), (king.HpReg, king.BonusDamage));
 
         Animator spells = GameObject.Find("BuyKingSpellsBtns").GetComponent<Animator>();
+        Camera.main.transform.position = Scenes.KingCameraPosition; // on the king's screen
         Session.ClickAt(king.transform.position);
         Assert.True(spells.GetBool("Activated"), "the king's question mark offers the spells");
         Session.Click("ThornsButton");

@@ -169,7 +169,7 @@ public class GameMenuTests
 
         Swipe(0f, 300f);
         Assert.True(camera.GetBool("SwipeUp"));
-        cam.position = new Vector3(35.1f, 97f, 489.2f);
+        cam.position = Scenes.KingCameraPosition;
         Session.Frame();
         Assert.True(king.GetBool("KingScreen"));
         Assert.False(sends.GetBool("WorkerScreen"));

@@ -79,6 +79,7 @@ public class TutorialTests
         Assert.Equal("KingSpellTutorial", Step);
         Assert.Equal(ore + 50, Session.Bank.Wood);
         Ok();
+        Camera.main.transform.position = Scenes.KingCameraPosition; // where the swipe's clip leaves the camera
         Session.ClickAt(Scenes.KingPosition);
         Assert.Equal("SpellInfoTutorial", Step);
         ore = Session.Bank.Wood;
