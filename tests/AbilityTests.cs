@@ -1,15 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 using static CombatTests;
 
-// Job 18: each ability and unit script on a unit of the example's prefabs, fought in an offline Human game;
-// expected effects follow each script's own rules
+// Job 18: each ability and unit script on a unit of the example's prefabs, fought in an offline Human game (the undead and
+// nature ones in a game of a player owning those teams); expected effects follow each script's own rules
 [Collection("Engine")]
-public class AbilityTests
+public class AbilityTests : IDisposable
 {
     public AbilityTests()
     {
@@ -18,6 +19,27 @@ public class AbilityTests
         Session.PlayOffline();
         Session.StartSinglePlayerHuman();
         Session.Bank.AddGold(3000);
+    }
+
+    public void Dispose()
+    {
+        GS.Service = null;
+        GS.Reset();
+    }
+
+    // Logs in as the example's online player, who owns these teams because the server says so (granted here, in a test),
+    // then Play, Single Player and the game's team chooser
+    internal static void LogInOwningAndChooseTeam(params string[] teams)
+    {
+        EngineLoop.Reset();
+        OnlineSession.Start();
+        OnlineSession.Register();
+        foreach (string team in teams) OnlineSession.Server.Own(OnlineSession.Player, team);
+        OnlineSession.LogIn();
+        Session.Click("PlayButton");
+        Session.Click("SinglePlayerButton");
+        Session.RunUntil(() => GameObject.Find("ChooseTeamButton") != null, 10f);
+        Session.Click("ChooseTeamButton");
     }
 
     // Clicks a placed legionnaire, its upgrade in the build panel and the confirm entry; returns the upgraded legionnaire
@@ -268,5 +290,56 @@ public class AbilityTests
         Session.Frames(1.5f);
         Assert.Equal(king.MaxHitpoint, king.Hitpoint);
         Assert.True(king.transform.GetChild(0).gameObject.activeSelf, "the heal effect");
+    }
+
+    // Undead and nature legionnaires, their teams chosen with the team buttons the server's ownership unlocks
+    [Fact]
+    public void OwnedTeamsLifestealSummonOnHitAndNecromancy()
+    {
+        LogInOwningAndChooseTeam("undead", "nature");
+        Assert.False(GameObject.Find("UndeadButton").transform.Find("Lock").gameObject.activeSelf);
+        Assert.Throws<InvalidOperationException>(() => Session.Click("OrcButton"));
+        Session.Click("UndeadButton");
+        Session.Click("StartGameButton");
+        Session.Frames(0.5f);
+        Session.Bank.AddGold(3000);
+        BaseBehaviour abomination = Upgrade(Session.PlaceLegionnaire(0));
+        BaseBehaviour acolyte = Place(2);
+        Session.Bank.AddWood(200);
+        Session.Click("SettingsButton");
+        Session.Click("TeamSelectButton");
+        Session.Click("NatureButton");
+        Assert.Equal("Nature", Session.Flow.currentTeam);
+        BaseBehaviour sprite = Place(1);
+        Transform grid = sprite.transform.parent.parent;
+        var dead = new Dictionary<GameObject, (Vector3 at, int frame)>();
+        var units = new Dictionary<BaseBehaviour, (string name, Vector3 at, int frame, Transform parent, float max, float damage, Vector3 scale)>();
+        StartWave(8); // ten Trolls
+
+        int frame = 0;
+        var changes = Watch(new[] { abomination }, () =>
+        {
+            frame++;
+            foreach (GameObject d in Session.Flow.DeadLegionnaires) if (!dead.ContainsKey(d)) dead[d] = (d.transform.position, frame);
+            foreach (Transform slot in grid) foreach (Transform unit in slot)
+                {
+                    BaseBehaviour u = unit.GetComponent<BaseBehaviour>();
+                    if (!units.ContainsKey(u)) units[u] = (u.name, u.transform.position, frame, slot, u.MaxHitpoint, u.BaseDamage, u.transform.localScale);
+                }
+        });
+
+        // the abomination's lifesteal: a fifth of its damage back with each hit
+        float heal = (abomination.BaseDamage + abomination.BonusDamage) * 0.2f;
+        Assert.Contains(changes, c => c.unit == abomination && Math.Abs(c.change - heal) < 0.01f);
+        // the sprite's saplings beside it, with half a sapling's 120 hitpoints and 8 damage
+        var saplings = units.Values.Where(u => u.name == "TreantSapling").ToList();
+        Assert.NotEmpty(saplings);
+        Assert.All(saplings, s => Assert.Equal((sprite.transform.parent, 60f, 4f, sprite.transform.localScale), (s.parent, s.max, s.damage, s.scale)));
+        // the acolyte's necromancy: a risen skeleton 5 back from a legionnaire dead before it, on the acolyte's slot
+        var raised = units.Values.Where(u => u.name == "RisenSkeleton").ToList();
+        Assert.NotEmpty(raised);
+        Assert.All(raised, r => Assert.Same(acolyte.transform.parent, r.parent));
+        Assert.All(raised, r => Assert.Contains(dead.Values, d => d.frame < r.frame && d.at + new Vector3(0, 0, -5) == r.at));
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

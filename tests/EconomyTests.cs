@@ -1,20 +1,28 @@
 using System;
 using System.Linq;
+using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The single-player economy (jobs 11-16) played offline through the game scene's buttons, build panel, send icons and king
+// The single-player economy (jobs 11-16) played offline (a change of team: by a player owning a team) through the game
+// scene's buttons, build panel, send icons and king
 [Collection("Engine")]
-public class EconomyTests
+public class EconomyTests : IDisposable
 {
     public EconomyTests()
     {
         EngineLoop.Reset();
         Session.Start();
         Session.PlayOffline();
+    }
+
+    public void Dispose()
+    {
+        GS.Service = null;
+        GS.Reset();
     }
 
     // Start values of the game scene's DebugScript, set in its inspector as a developer does (the game sets them after 0.5 s)
@@ -70,6 +78,22 @@ public class EconomyTests
         Assert.Equal(1, Session.Bank.Workers);
         Assert.InRange(Session.Flow.BuildingTime, 24.9f, 25f);
         Assert.True(GameObject.FindWithTag("buildOverlay").GetComponent<Animator>().GetBool("Buildmode"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // With a team the server says the player owns: a team chosen after the first costs 200 ore, refused below that
+    [Fact]
+    public void ATeamChosenAfterTheFirstCostsTwoHundredOre()
+    {
+        AbilityTests.LogInOwningAndChooseTeam("undead");
+        Session.Click("HumanButton");
+        Session.Click("UndeadButton");
+        Assert.Equal("Not Enough Ores", Session.Messages.Last());
+        Assert.Equal(("Human", 80), (Session.Flow.currentTeam, Session.Bank.Wood));
+        Session.Bank.AddWood(120);
+        Session.Click("UndeadButton");
+        Assert.Equal("Changed team to Undead and paid 200 ore", Session.Messages.Last());
+        Assert.Equal(("Undead", 0, "Ghoul"), (Session.Flow.currentTeam, Session.Bank.Wood, BuildIcon(0).sprite.name));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
