@@ -160,12 +160,13 @@ namespace UnityEngine
 
         static void Kill(GameObject g)
         {
+            // as in Unity, the object's other components are still there in each OnDestroy
             foreach (var c in g.comps.ToArray())
             {
                 StopCoroutines(c);
                 if (c.awoken) Call(c, "OnDestroy");
-                c.dead = true;
             }
+            foreach (var c in g.comps) c.dead = true;
             foreach (var k in g.transform.kids.ToArray()) Kill(k.go);
             g.dead = true;
             objects.Remove(g);
