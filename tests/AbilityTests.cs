@@ -46,11 +46,24 @@ public class AbilityTests : IDisposable
     static BaseBehaviour Upgrade(GameObject unit)
     {
         Transform slot = unit.transform.parent;
-        Session.ClickAt(unit.transform.position);
-        GameObject icon = GameObject.FindWithTag("buildOverlay").transform.Find("Panel/Icons/0").GetChild(0).gameObject;
-        Session.PointerClick(icon);
-        Session.PointerClick(icon);
+        ClickEntry(unit, 0);
         return slot.GetChild(0).GetComponent<BaseBehaviour>();
+    }
+
+    // Clicks a placed legionnaire, then an entry of the build panel twice (choose, confirm): 0 upgrades, 5 sells
+    static void ClickEntry(GameObject unit, int entry)
+    {
+        Session.ClickAt(unit.transform.position);
+        GameObject icon = GameObject.FindWithTag("buildOverlay").transform.Find("Panel/Icons/" + entry).GetChild(0).gameObject;
+        Session.PointerClick(icon);
+        Session.PointerClick(icon);
+    }
+
+    // Sells an aura's owner as soon as a legionnaire placed beside it is in its range, before the aura's tick reaches it
+    static void SellOnceInRange(BaseBehaviour owner, BaseBehaviour unit)
+    {
+        Assert.True(Session.RunUntil(() => owner.LegionnairesWithinRange.Contains(unit.gameObject), 2f));
+        ClickEntry(owner.gameObject, 5);
     }
 
     static BaseBehaviour Place(int tier) => Session.PlaceLegionnaire(tier).GetComponent<BaseBehaviour>();
@@ -131,7 +144,7 @@ public class AbilityTests : IDisposable
             for (int i = 0; i < units.Length; i++)
             {
                 if (units[i].MyBuffs.ASBuffActive && Math.Abs(units[i].AttackSpeed - attackSpeeds[i] * 0.7f) < 1e-4) buffed.Add("AttackSpeed");
-                if (units[i].MyBuffs.MSBuffActive && Math.Abs(units[i].GetComponent<NavMeshAgent>().speed - 4f * 0.7f) < 1e-4) buffed.Add("MovementSpeed");
+                if (units[i].MyBuffs.MSBuffActive && units[i].GetComponent<NavMeshAgent>() is NavMeshAgent agent && Math.Abs(agent.speed - 4f * 0.7f) < 1e-4) buffed.Add("MovementSpeed");
                 regens.Add(units[i].HpReg);
             }
             popUps.UnionWith(PopUps());
@@ -152,6 +165,48 @@ public class AbilityTests : IDisposable
         Assert.Contains("30", heals);
         Assert.Contains("40", heals);
         Assert.Contains(8f, regens);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // An aura sold takes back only what it gave; a healer passes over a dead ally for a wounded living one
+    [Fact]
+    public void SoldAurasTakeBackWhatTheyGaveAndHealersPassOverTheDead()
+    {
+        BaseBehaviour captain = Upgrade(Session.PlaceLegionnaire(0));
+        BaseBehaviour bishop = Upgrade(Session.PlaceLegionnaire(2));
+        Session.Frames(3f);
+        BaseBehaviour footman = Place(0);
+        SellOnceInRange(captain, footman);
+        SellOnceInRange(bishop, footman);
+        Assert.Equal((0f, 0f), (footman.BonusDamage, footman.HpReg));
+
+        BaseBehaviour priest = Place(2);
+        bishop = Upgrade(Session.PlaceLegionnaire(2));
+        BaseBehaviour knight = Place(3), footman2 = Place(0);
+        Session.Frames(3f);
+        Session.Click("NextWaveBtn");
+        GameObject goblin = Minions()[0].gameObject;
+        // a legionnaire killed beside the healer just after it looked around, the knight wounded: the heals shown
+        // until the healer looks again (and sees the dead no more)
+        List<string> HealsBesideTheDead(BaseBehaviour healer, BaseBehaviour dying)
+        {
+            List<GameObject> seen = healer.LegionnairesWithinRange;
+            Session.RunUntil(() => healer.LegionnairesWithinRange != seen, 2f);
+            var shown = new HashSet<TextMesh>(GameObject.Find("RandomStuff").GetComponentsInChildren<TextMesh>());
+            dying.OnDamage(DamageType.Chaos, 1000f, goblin);
+            knight.OnDamage(DamageType.Chaos, 100f, goblin);
+            var heals = new List<string>();
+            Session.RunUntil(() =>
+            {
+                heals.AddRange(GameObject.Find("RandomStuff").GetComponentsInChildren<TextMesh>().Where(t => shown.Add(t) && t.color.Equals(Color.green)).Select(t => t.text));
+                return !healer.LegionnairesWithinRange.Contains(dying.gameObject);
+            }, 2f);
+            return heals;
+        }
+        // the bishop's heal of 40, then the priest's greater heal of 30 once his earlier heal has cooled down
+        Assert.Contains("40", HealsBesideTheDead(bishop, footman));
+        Session.Frames(5f);
+        Assert.Contains("30", HealsBesideTheDead(priest, footman2));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -310,7 +365,12 @@ public class AbilityTests : IDisposable
         Session.Click("TeamSelectButton");
         Session.Click("NatureButton");
         Assert.Equal("Nature", Session.Flow.currentTeam);
+        // the archdruid's healing aura, sold before it reached the sprite placed beside it, takes nothing from the sprite
+        BaseBehaviour archdruid = Upgrade(Session.PlaceLegionnaire(2));
+        Session.Frames(3f);
         BaseBehaviour sprite = Place(1);
+        SellOnceInRange(archdruid, sprite);
+        Assert.Equal(0f, sprite.HpReg);
         Transform grid = sprite.transform.parent.parent;
         var dead = new Dictionary<GameObject, (Vector3 at, int frame)>();
         var units = new Dictionary<BaseBehaviour, (string name, Vector3 at, int frame, Transform parent, float max, float damage, Vector3 scale)>();
@@ -340,6 +400,24 @@ public class AbilityTests : IDisposable
         Assert.NotEmpty(raised);
         Assert.All(raised, r => Assert.Same(acolyte.transform.parent, r.parent));
         Assert.All(raised, r => Assert.Contains(dead.Values, d => d.frame < r.frame && d.at + new Vector3(0, 0, -5) == r.at));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // The banshee's attack speed buffs, a chance on each hit, often overlap: when they are over, her attack speed is back
+    [Fact]
+    public void OverlappingAttackSpeedBuffsEndWithTheAttackSpeedBack()
+    {
+        LogInOwningAndChooseTeam("undead");
+        Session.Click("UndeadButton");
+        Session.Click("StartGameButton");
+        Session.Frames(0.5f);
+        Session.Bank.AddGold(500);
+        BaseBehaviour banshee = Upgrade(Session.PlaceLegionnaire(3));
+        float attackSpeed = banshee.AttackSpeed;
+        var attackSpeeds = new HashSet<(bool, float)>();
+        Session.Click("NextWaveBtn");
+        Watch(new BaseBehaviour[0], () => attackSpeeds.Add((banshee.MyBuffs.ASBuffActive, banshee.AttackSpeed)));
+        Assert.Equal(new[] { (false, attackSpeed), (true, attackSpeed * 0.5f) }, attackSpeeds.OrderBy(a => a.Item1));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -1226,7 +1226,8 @@ public class BaseBehaviour : MonoBehaviour
         else if (affectedStat == "AttackSpeed")
         {
             float speed = AttackSpeed;
-            if (!MyBuffs.ASBuffActive)
+            bool applied = !MyBuffs.ASBuffActive;
+            if (applied)
             {
                 AttackSpeed = speed * (1 - amount);
                 MyBuffs.ASBuffActive = true;
@@ -1236,7 +1237,7 @@ public class BaseBehaviour : MonoBehaviour
                 time++;
                 yield return new WaitForSeconds(1f);
             }
-            if (this.gameObject != null)
+            if (this.gameObject != null && applied)
             {
                 MyBuffs.ASBuffActive = false;
                 AttackSpeed = speed;
@@ -1246,7 +1247,8 @@ public class BaseBehaviour : MonoBehaviour
         else if (affectedStat == "MovementSpeed")
         {
             float movespeed = ownAgent.speed;
-            if (!MyBuffs.MSBuffActive)
+            bool applied = !MyBuffs.MSBuffActive;
+            if (applied)
             {
                 ownAgent.speed = movespeed * (1.0f - amount);
                 MyBuffs.MSBuffActive = true;
@@ -1256,7 +1258,7 @@ public class BaseBehaviour : MonoBehaviour
                 time++;
                 yield return new WaitForSeconds(1f);
             }
-            if (ownAgent != null)
+            if (ownAgent != null && applied)
             {
                 MyBuffs.MSBuffActive = false;
                 ownAgent.speed = movespeed;
@@ -1276,7 +1278,7 @@ public class BaseBehaviour : MonoBehaviour
             if (this.gameObject != null)
             {
                 MyBuffs.HealthRegBuff = false;
-                HpReg = healthreg;
+                HpReg -= amount;
             }
         }
     }

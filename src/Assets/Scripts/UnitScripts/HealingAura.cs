@@ -119,7 +119,7 @@ public class HealingAura : Ability
         {
             foreach (GameObject x in legionnaire.LegionnairesWithinRange)
             {
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.HealingAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.HpReg -= HealPerSecond;
@@ -132,7 +132,7 @@ public class HealingAura : Ability
         {
             foreach (GameObject x in legionnaire.MinionsWithinRange)
             {
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.HealingAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.HpReg -= HealPerSecond;

@@ -112,7 +112,7 @@ public class LeadershipAura : Ability
         {
             foreach (GameObject x in legionnaire.LegionnairesWithinRange)
             {
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.LeadershipAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.BonusDamage -= unit.BaseDamage * auramodifier;
@@ -124,7 +124,7 @@ public class LeadershipAura : Ability
         {
             foreach (GameObject x in legionnaire.MinionsWithinRange)
             {
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.LeadershipAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.BonusDamage -= unit.BaseDamage * auramodifier;

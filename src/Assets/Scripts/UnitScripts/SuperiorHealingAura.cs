@@ -120,7 +120,7 @@ public class SuperiorHealingAura : Ability
         {
             foreach (GameObject x in legionnaire.LegionnairesWithinRange)
             {
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.SuperiorHealingAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.HpReg -= HealPerSecond;
@@ -133,7 +133,7 @@ public class SuperiorHealingAura : Ability
             foreach (GameObject x in legionnaire.MinionsWithinRange)
             {
 
-                if (x != null)
+                if (x != null && x.GetComponent<BaseBehaviour>().MyBuffs.SuperiorHealingAura)
                 {
                     unit = x.GetComponent<BaseBehaviour>();
                     unit.HpReg -= HealPerSecond;

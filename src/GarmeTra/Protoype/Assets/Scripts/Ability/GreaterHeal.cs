@@ -78,7 +78,7 @@ public class GreaterHeal : Ability
                 { 
 				    unit = t.GetComponent<BaseBehaviour>();
 
-				    if (unit.Hitpoint / unit.MaxHitpoint < target.Hitpoint / target.MaxHitpoint && target.Hitpoint > 0)
+				    if (unit.Hitpoint / unit.MaxHitpoint < target.Hitpoint / target.MaxHitpoint && unit.Hitpoint > 0)
 				    {
 					    target = unit;
 				    }

@@ -67,7 +67,7 @@ public class Heal : Ability
                     {
                         unit = t.GetComponent<BaseBehaviour>();
 
-                        if (unit.Hitpoint / unit.MaxHitpoint < target.Hitpoint / target.MaxHitpoint && target.Hitpoint > 0)
+                        if (unit.Hitpoint / unit.MaxHitpoint < target.Hitpoint / target.MaxHitpoint && unit.Hitpoint > 0)
                         {
                             target = unit;
                         }
