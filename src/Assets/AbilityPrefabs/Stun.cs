@@ -50,7 +50,10 @@ public class Stun : Ability
                 }
                 yield return new WaitForSeconds(stunDuration);
 
-                target.GetComponent<BaseBehaviour>().Froozen = false;
+                if (target != null)
+                {
+                    target.GetComponent<BaseBehaviour>().Froozen = false;
+                }
                 alreadyStunned = false;
             }
         } else
