@@ -101,7 +101,7 @@ public class RainOfFire : Ability {
                 ownAnimator.SetTrigger("spell1");
                 //For the duration of the spell, damage affect minions within the area of effect.
                 //One tick of damage per second.
-                while (Duration >= time)
+                while (Duration > time)
                 {
                     Collider[] collidersInSphere = Physics.OverlapSphere(targetPosition, AoeRange); //Find all colliders in sphere
 

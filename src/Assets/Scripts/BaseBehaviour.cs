@@ -314,6 +314,8 @@ public class BaseBehaviour : MonoBehaviour
     public GameObject ball;
     float targetRadius;
     float tempRadius;
+    IEnumerator alliesRoutine;
+    IEnumerator enemiesRoutine;
 
     #endregion
 
@@ -353,16 +355,16 @@ public class BaseBehaviour : MonoBehaviour
         if (this.tag == "Legionnaire")
         {
             //grab nearestLegionnaire
-            StartCoroutine(UpdateLegionnaireAllies());
+            StartCoroutine(alliesRoutine = UpdateLegionnaireAllies());
             //grab nearestMinion
-            StartCoroutine(UpdateLegionnaireEnemies());
+            StartCoroutine(enemiesRoutine = UpdateLegionnaireEnemies());
         }
         else if (this.tag == "Minion")
         {
             //grab nearestMinion
-            StartCoroutine(UpdateMinionAllies());
+            StartCoroutine(alliesRoutine = UpdateMinionAllies());
             //grab nearestLegionnaire
-            StartCoroutine(UpdateMinionEnemies());
+            StartCoroutine(enemiesRoutine = UpdateMinionEnemies());
         }
     }
 
@@ -370,10 +372,10 @@ public class BaseBehaviour : MonoBehaviour
     {
         if (this.tag == "Legionnaire")
         {
-            //stop updateLegionnaireAllies 
-            StopCoroutine(UpdateLegionnaireAllies());
-            //stop updateLegionnaireEnemies
-            StopCoroutine(UpdateLegionnaireEnemies());
+            //stop the running allies scan
+            StopCoroutine(alliesRoutine);
+            //stop the running enemies scan
+            StopCoroutine(enemiesRoutine);
         }
     }
     //this methods checks if the object has certain scripts on itself, if it does, it adds functionallity ie Crits, DoTs, Stuns etc.

@@ -43,7 +43,7 @@ public class BounceAttack : Ability
         closestEnemies.Remove(target);
         GameObject next = target;
 
-        while (amount <= NrOfBounces)
+        while (amount <= NrOfBounces && next != null)
         {
 
             if (next != null)

@@ -75,7 +75,7 @@ public class DamageCone : Ability {
                     StartCoroutine(SpellEffectRoutine());
                     legionnaireAnimator.SetTrigger("spell1");
 
-                    collidersInBox1 = Physics.OverlapBox(transform.position + transform.forward, new Vector3(1 * scale, 1 * scale, 1 * scale), transform.rotation);
+                    collidersInBox1 = Physics.OverlapBox(transform.position + transform.forward * scale, new Vector3(1 * scale, 1 * scale, 1 * scale), transform.rotation);
                     collidersInBox2 = Physics.OverlapBox(transform.position + (transform.forward * 2.5f) * scale, new Vector3(1.5f * scale, 1.5f * scale, 1.5f * scale), transform.rotation);
                     collidersInBox3 = Physics.OverlapBox(transform.position + (transform.forward * 6.5f) * scale, new Vector3(2.5f * scale, 2.5f * scale, 2.5f * scale), transform.rotation);
                     collidersInBox4 = Physics.OverlapBox(transform.position + (transform.forward * 13f) * scale, new Vector3(4 * scale, 4 * scale, 4 * scale), transform.rotation);

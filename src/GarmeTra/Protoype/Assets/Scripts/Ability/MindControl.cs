@@ -27,8 +27,8 @@ public class MindControl : Ability {
         legionnaire = GetComponent<BaseBehaviour>();
         resourceHandler = GameObject.Find("ResourcePanel").GetComponent<ResourceHandler>();
         gameFlow = GameObject.Find("GameFlow").GetComponent<GameFlowScript>();
-        StartCoroutine(ControlMind());
         mySubjects = new List<GameObject>();
+        StartCoroutine(ControlMind());
     }
     private float previousHealth;
     private float previousDamage;

@@ -92,6 +92,7 @@ public class Necromancy : Ability
                             summon.name = SummonObject.name;
                             summon.transform.SetParent(myBaseBehaviour.transform.parent);
                             summon.SetActive(true);
+                            AlreadySummoned.Add(summon);
                             Destroy(summon, 15);
                             yield return new WaitForSeconds(Cooldown);
                         }
