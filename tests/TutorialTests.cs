@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -38,6 +39,14 @@ public class TutorialTests
         Session.Click("StartGameButton");
         Assert.Equal("TutorialInfoText", Step);
         Ok();
+        // a swipe begun on a build icon is a drag, which turns the swipe manager off until it ends: this step turns it on
+        DragHandler icon = GameObject.FindWithTag("buildOverlay").transform.Find("Panel/Icons/0").GetChild(0).GetComponent<DragHandler>();
+        var pointer = new PointerEventData();
+        Session.Deliver(() => icon.OnBeginDrag(pointer));
+        Session.Frame();
+        Assert.NotNull(GameObject.Find("SwipeManager"));
+        Session.Deliver(() => icon.OnEndDrag(pointer));
+        Session.Frame();
         GameMenuTests.Swipe(0f, -300f);
         Assert.Equal("UnitInfoTutorial", Step);
         Ok();
