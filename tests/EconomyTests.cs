@@ -94,6 +94,11 @@ public class EconomyTests : IDisposable
         Session.Click("UndeadButton");
         Assert.Equal("Changed team to Undead and paid 200 ore", Session.Messages.Last());
         Assert.Equal(("Undead", 0, "Ghoul"), (Session.Flow.currentTeam, Session.Bank.Wood, BuildIcon(0).sprite.name));
+        // and back to the Humans, chosen before
+        Session.Bank.AddWood(200);
+        Session.Click("HumanButton");
+        Assert.Equal("Changed team to Humans and paid 200 ore", Session.Messages.Last());
+        Assert.Equal(("Human", 0, "Footman"), (Session.Flow.currentTeam, Session.Bank.Wood, BuildIcon(0).sprite.name));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

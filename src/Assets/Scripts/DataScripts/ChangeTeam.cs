@@ -29,7 +29,7 @@ public class ChangeTeam : MonoBehaviour {
 
 	public void changeToHuman(){ 
 		
-        if (Humans == null)       //Caches the humans
+        if (gameFlow.currentTeam != "Human")       //Unless the humans are active already
         {
 			if(bank.Wood >= 200 || buildOverlay.ActiveTeamList.Count == 0){
 				if(bank.Wood >= 200){
@@ -58,7 +58,7 @@ public class ChangeTeam : MonoBehaviour {
 	}
 	
 	public void changeToOrc(){
-        if (Orcs == null)       //Caches the Orcs
+        if (gameFlow.currentTeam != "Orc")       //Unless the Orcs are active already
         {
 			if(bank.Wood >= 200 || buildOverlay.ActiveTeamList.Count == 0){
 				if(bank.Wood >= 200){
@@ -87,7 +87,7 @@ public class ChangeTeam : MonoBehaviour {
 	}
 	
 	public void ChangeToNature(){
-        if (nature == null)       //Caches the nature
+        if (gameFlow.currentTeam != "Nature")       //Unless the nature team is active already
         {
 			if(bank.Wood >= 200 || buildOverlay.ActiveTeamList.Count == 0){
 				if(bank.Wood >= 200){
@@ -116,7 +116,7 @@ public class ChangeTeam : MonoBehaviour {
 	}
 	
 	public void ChangeToUndead(){
-        if (undead == null)       //Caches the Undead
+        if (gameFlow.currentTeam != "Undead")       //Unless the Undead are active already
         {
 			if(bank.Wood >= 200 || buildOverlay.ActiveTeamList.Count == 0){
 				if(bank.Wood >= 200){
