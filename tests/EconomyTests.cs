@@ -196,6 +196,11 @@ public class EconomyTests : IDisposable
         Assert.Equal((100, 0, 0, null), (bank.Gold, bank.Networth, slot.totalWorth, slot.Item));
 
         string slotName = Session.PlaceLegionnaire(0).transform.parent.name;
+        // a drag in the wave places nothing and gives the icon back
+        Session.RunUntil(() => Session.Flow.waveActive, 30f);
+        Assert.Null(Session.PlaceLegionnaire(0));
+        Assert.True(BuildIcon(0).GetComponent<CanvasGroup>().blocksRaycasts);
+        Assert.Null(DragHandler.itemBeingDragged);
         Session.FightWaves(1);
         slot = GameObject.Find(slotName).GetComponent<Slot>();
         footman = slot.Item;

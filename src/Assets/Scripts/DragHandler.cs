@@ -166,8 +166,7 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
             swipeManager.SetActive(true);
 
             isDragging = false;
-            // Only detect this event if it's done during the "building phase"
-            if (cameraAnimator.GetBool("WaveCompleted") == true && itemBeingDragged != null)
+            if (itemBeingDragged != null)
             {
                 buildOverlay = GameObject.FindGameObjectWithTag("buildOverlay").GetComponent<LegionnaireList>();
                 gameObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
@@ -176,8 +175,8 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                 if (slot != null)
                 {
                     slot.ResetColor();
-                    //if slot is empty, spawn tower
-                    if ((slot.Item == null) == true)
+                    //if slot is empty, spawn tower, only during the "building phase"
+                    if ((slot.Item == null) == true && cameraAnimator.GetBool("WaveCompleted") == true)
                     {
 
                         // Spawn tower prefab on slot
