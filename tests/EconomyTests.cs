@@ -223,6 +223,19 @@ public class EconomyTests : IDisposable
         ClickIcon(BuildIcon(5));
         Assert.Contains("Sold Captain for 50% and receveied 62 gold", Session.Messages);
         Assert.Equal((gold - 75 + 62, 0, null), (bank.Gold, bank.Networth, slot.Item));
+
+        // built, upgraded and sold in the same wave: 100%
+        bank.AddGold(100);
+        gold = bank.Gold;
+        slot = Session.PlaceLegionnaire(0).transform.parent.GetComponent<Slot>();
+        Session.ClickAt(slot.Item.transform.position);
+        ClickIcon(BuildIcon(0));
+        ClickIcon(BuildIcon(0));
+        Session.ClickAt(slot.Item.transform.position);
+        ClickIcon(BuildIcon(5));
+        ClickIcon(BuildIcon(5));
+        Assert.Equal("Sold Captain for 100% and receveied 125 gold", Session.Messages.Last());
+        Assert.Equal((gold, 0, null), (bank.Gold, bank.Networth, slot.Item));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -97,6 +97,7 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                         // Look towards portal
                         spawned.transform.LookAt(portalPosition);
                         spawned.name = click.ClickedTarget.gameObject.name;
+                        spawned.GetComponent<BaseBehaviour>().WaveBuilt = objectTargetedStats.WaveBuilt;
                         spawned.transform.SetParent(droobie.transform.parent);
                         spawned.SetActive(true);
                     }
