@@ -61,7 +61,7 @@ public class Tooltips : MonoBehaviour
 
                 break;
 
-            case "tooltipUnarmored":
+            case "Unarmored":
                 target = tooltipUnarmored;
                 target.SetActive(true);
 
