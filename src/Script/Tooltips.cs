@@ -67,6 +67,24 @@ public class Tooltips : MonoBehaviour
 
                 break;
 
+            case "Fortified":
+                target = tooltipFortifiedArmor;
+                target.SetActive(true);
+
+                break;
+
+            case "Hero":
+                target = tooltipHeroArmor;
+                target.SetActive(true);
+
+                break;
+
+            case "Invulnerable":
+                target = tooltipInvulnerable;
+                target.SetActive(true);
+
+                break;
+
 
         }
 
