@@ -89,6 +89,7 @@ public class ClickHandler : MonoBehaviour
     private GameObject nextWaveWeaponSlot;
 
     private bool statsUpdate;
+    private IEnumerator statsRoutine;
     private bool updateWave;
     private bool updateStats;
 
@@ -179,7 +180,7 @@ public class ClickHandler : MonoBehaviour
         }
 
         ClickedTarget = newTarget;
-        StartCoroutine(UpdateStats());
+        StartCoroutine(statsRoutine = UpdateStats());
 
     }
 
@@ -197,7 +198,7 @@ public class ClickHandler : MonoBehaviour
 
     public void StopUpdateStats()
     {
-        StopCoroutine(UpdateStats());
+        StopCoroutine(statsRoutine);
         statsUpdate = false;
         slots.SetActive(false);
         tooltip.SetActive(false);

@@ -59,6 +59,19 @@ public class UnitInfoTests
         Assert.True(overlay.GetComponent<LegionnaireList>().updateListActive);
         Assert.Equal("Captain", overlay.Find("Panel/Icons/0").GetChild(0).GetComponent<Image>().sprite.name);
 
+        // then the king, whose hitpoints grow: his stats are refreshed each half second from his click only, the
+        // footman's refresh having stopped
+        Session.Frames(0.2f);
+        Camera.main.transform.position = Scenes.KingCameraPosition;
+        Session.ClickAt(Scenes.KingPosition);
+        string health = Text("Slots/SlotC/HealthText");
+        Session.Click("HitpointsButton");
+        Session.Frames(0.3f);
+        Assert.Equal(("King", health), (Text("Slots/SlotA/UnitNameText"), Text("Slots/SlotC/HealthText")));
+        Session.Frames(0.2f);
+        Assert.NotEqual(health, Text("Slots/SlotC/HealthText"));
+        Camera.main.transform.position = Scenes.BuildCameraPosition;
+
         // a minion of the first wave, clicked on its way
         Session.Click("NextWaveBtn");
         Session.Frames(3f);
