@@ -96,7 +96,7 @@ public class ChatHandler : MonoBehaviour {
         //Textlogic filling the chatlog with text, limited by elementsInChatLog
         chatLog.Enqueue("<b><color=black>" + _sender + "</color></b> (<i>" + _date + "</i>):  \n<color=white>" + _message + "</color>");
 
-        if(chatLog.Count >= elementsInChatLog)
+        if(chatLog.Count > elementsInChatLog)
         {
             chatLog.Dequeue();
         }
