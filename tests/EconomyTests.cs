@@ -155,12 +155,14 @@ public class EconomyTests : IDisposable
         Assert.Contains(workers, w => left % w.timeBetweenMineralTicks < w.timeToNextTick);
         Assert.Contains(workers, w => left % w.timeBetweenMineralTicks >= w.timeToNextTick);
         int ore = bank.Wood, ticks = workers.Sum(w => Ticks(w, left));
+        // each countdown goes on from where the time left, in the whole seconds the game counts it, leaves it
+        float[] next = workers.Select(w => w.timeToNextTick + Ticks(w, (int)left) * w.timeBetweenMineralTicks - (int)left).ToArray();
 
         Session.Click("NextWaveBtn");
 
         Assert.Equal(ore + ticks * bank.WoodIncome, bank.Wood);
         Assert.True(flow.waveActive);
-        Assert.All(workers, w => Assert.InRange(w.timeToNextTick, 4.9f, 5f));
+        for (int i = 0; i < workers.Length; i++) Assert.InRange(workers[i].timeToNextTick, next[i] - 0.1f, next[i]);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

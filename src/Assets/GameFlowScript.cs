@@ -595,7 +595,10 @@ public class GameFlowScript : MonoBehaviour
                 workerBehaviours[i].timeToNextTick = workerBehaviours[i].timeBetweenMineralTicks - (leftTime - workerBehaviours[i].timeToNextTick);
                 tickOfMinerals++;
             }
-            workerBehaviours[i].timeToNextTick = workerBehaviours[i].timeBetweenMineralTicks;
+            else
+            {
+                workerBehaviours[i].timeToNextTick -= leftTime;
+            }
             bank.AddWood(tickOfMinerals * bank.WoodIncome);
         }
         BuildingTime = 0f;
