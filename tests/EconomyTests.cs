@@ -94,6 +94,11 @@ public class EconomyTests : IDisposable
         Session.Click("UndeadButton");
         Assert.Equal("Changed team to Undead and paid 200 ore", Session.Messages.Last());
         Assert.Equal(("Undead", 0, "Ghoul"), (Session.Flow.currentTeam, Session.Bank.Wood, BuildIcon(0).sprite.name));
+        // and back to the Humans, chosen before
+        Session.Bank.AddWood(200);
+        Session.Click("HumanButton");
+        Assert.Equal("Changed team to Humans and paid 200 ore", Session.Messages.Last());
+        Assert.Equal(("Human", 0, "Footman"), (Session.Flow.currentTeam, Session.Bank.Wood, BuildIcon(0).sprite.name));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -150,12 +155,14 @@ public class EconomyTests : IDisposable
         Assert.Contains(workers, w => left % w.timeBetweenMineralTicks < w.timeToNextTick);
         Assert.Contains(workers, w => left % w.timeBetweenMineralTicks >= w.timeToNextTick);
         int ore = bank.Wood, ticks = workers.Sum(w => Ticks(w, left));
+        // each countdown goes on from where the time left, in the whole seconds the game counts it, leaves it
+        float[] next = workers.Select(w => w.timeToNextTick + Ticks(w, (int)left) * w.timeBetweenMineralTicks - (int)left).ToArray();
 
         Session.Click("NextWaveBtn");
 
         Assert.Equal(ore + ticks * bank.WoodIncome, bank.Wood);
         Assert.True(flow.waveActive);
-        Assert.All(workers, w => Assert.InRange(w.timeToNextTick, 4.9f, 5f));
+        for (int i = 0; i < workers.Length; i++) Assert.InRange(workers[i].timeToNextTick, next[i] - 0.1f, next[i]);
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -191,6 +198,11 @@ public class EconomyTests : IDisposable
         Assert.Equal((100, 0, 0, null), (bank.Gold, bank.Networth, slot.totalWorth, slot.Item));
 
         string slotName = Session.PlaceLegionnaire(0).transform.parent.name;
+        // a drag in the wave places nothing and gives the icon back
+        Session.RunUntil(() => Session.Flow.waveActive, 30f);
+        Assert.Null(Session.PlaceLegionnaire(0));
+        Assert.True(BuildIcon(0).GetComponent<CanvasGroup>().blocksRaycasts);
+        Assert.Null(DragHandler.itemBeingDragged);
         Session.FightWaves(1);
         slot = GameObject.Find(slotName).GetComponent<Slot>();
         footman = slot.Item;
@@ -213,6 +225,19 @@ public class EconomyTests : IDisposable
         ClickIcon(BuildIcon(5));
         Assert.Contains("Sold Captain for 50% and receveied 62 gold", Session.Messages);
         Assert.Equal((gold - 75 + 62, 0, null), (bank.Gold, bank.Networth, slot.Item));
+
+        // built, upgraded and sold in the same wave: 100%
+        bank.AddGold(100);
+        gold = bank.Gold;
+        slot = Session.PlaceLegionnaire(0).transform.parent.GetComponent<Slot>();
+        Session.ClickAt(slot.Item.transform.position);
+        ClickIcon(BuildIcon(0));
+        ClickIcon(BuildIcon(0));
+        Session.ClickAt(slot.Item.transform.position);
+        ClickIcon(BuildIcon(5));
+        ClickIcon(BuildIcon(5));
+        Assert.Equal("Sold Captain for 100% and receveied 125 gold", Session.Messages.Last());
+        Assert.Equal((gold, 0, null), (bank.Gold, bank.Networth, slot.Item));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -61,8 +61,26 @@ public class Tooltips : MonoBehaviour
 
                 break;
 
-            case "tooltipUnarmored":
+            case "Unarmored":
                 target = tooltipUnarmored;
+                target.SetActive(true);
+
+                break;
+
+            case "Fortified":
+                target = tooltipFortifiedArmor;
+                target.SetActive(true);
+
+                break;
+
+            case "Hero":
+                target = tooltipHeroArmor;
+                target.SetActive(true);
+
+                break;
+
+            case "Invulnerable":
+                target = tooltipInvulnerable;
                 target.SetActive(true);
 
                 break;
