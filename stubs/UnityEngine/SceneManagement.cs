@@ -37,7 +37,7 @@ namespace UnityEngine.SceneManagement
             foreach (var op in pending.ToArray())
             {
                 op.prog = 0.9f;
-                if (!op.allowSceneActivation) continue;
+                if (!op.allowSceneActivation) break; // as in Unity, loads asked after a held one wait behind it
                 pending.Remove(op);
                 EngineLoop.Unload();
                 active = new Scene(op.scene);

@@ -229,6 +229,7 @@ public class UI : MonoBehaviour {
 		yield return null;
 	}
 	public void ChangeToTutorial(){
+		async.allowSceneActivation = true; //scene loads wait behind the held game scene load, so let it go first
 		SceneManager.LoadScene (3);//tutorial
 	}
 	public void changeToGamescene(){
