@@ -108,11 +108,14 @@ public class OnlineMenuTests : IDisposable
         OnlineSession.Server.Lock(Rival);
         LogIn(Rival, Rival + "-pw");
         Shows("Too many login attempts, try again in a few moments");
-        OnlineSession.Server.NewestVersion = 2; // Application.version 1.0 is version id 1
+        OnlineSession.Server.NewestVersion = 1000001; // version 1.0.1 (3 digits each for major, minor, patch: Application.version 1.0 is 1000000)
         LogIn(Friend, Friend + "-pw");
         Shows("There is a newer version, please update your game in order to login");
         Assert.NotNull(GameObject.Find("LoginMenu"));
         Assert.Null(GameObject.Find("Buttons"));
+        OnlineSession.Server.NewestVersion = 9000; // version 0.9: this game's 1.0 is newer and logs in
+        LogIn(Friend, Friend + "-pw");
+        Assert.NotNull(GameObject.Find("Buttons"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

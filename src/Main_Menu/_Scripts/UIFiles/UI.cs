@@ -289,8 +289,8 @@ public class UI : MonoBehaviour {
 				} else {
 					//check version
 					string gameVersion = Application.version; //get current applicaiton version
-					gameVersion = gameVersion.Replace (".",string.Empty); //remove '.' 
-					gameVersion = gameVersion.Replace ("0",string.Empty); //remove 0
+					string[] versionParts = (gameVersion + ".0.0").Split ('.'); //major, minor and patch, a missing part is 0
+					gameVersion = string.Concat (versionParts.Take (3).Select (part => part.PadLeft (3, '0'))); //3 digits each, so that every version has its own number
 					new LogEventRequest ()
 						.SetEventKey ("checkVersion")
 						.SetEventAttribute ("versionId", int.Parse(gameVersion))
