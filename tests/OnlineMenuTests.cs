@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using UnityEngine;
@@ -269,7 +270,10 @@ public class OnlineMenuTests : IDisposable
         }
         OnlineSession.Type("ChallengerNameInput", "Theo");
         Session.Click("FindChallengerButton");
-        Session.Click("ChallengeHardButton");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device that writes 1,2
+        try { Session.Click("ChallengeHardButton"); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Shows("Challenge invite sent to Theo");
         Assert.Equal(("1.2", Player), ((string)LastMessage(Rival)["message"], (string)LastMessage(Rival)["who"]));
 

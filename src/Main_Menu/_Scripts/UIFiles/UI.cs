@@ -1060,7 +1060,7 @@ public class UI : MonoBehaviour {
 				.SetExpiryTime (DateTime.Now.AddMinutes(2))
 				.SetEndTime (DateTime.Now.AddHours(3))
 				.SetAutoStartJoinedChallengeOnMaxPlayers (false)
-				.SetChallengeMessage (network.Difficulty.ToString()) //saves challenge difficulty to the message
+				.SetChallengeMessage (network.Difficulty.ToString(System.Globalization.CultureInfo.InvariantCulture)) //saves challenge difficulty to the message ("1.2" on every device)
 				.Send ((response) => {
 					if (response.HasErrors) {
 						print (response.Errors.JSON.ToString());
