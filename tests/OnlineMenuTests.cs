@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using UnityEngine;
@@ -200,6 +201,17 @@ public class OnlineMenuTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // what was printed while the action ran (the SDK stand-in prints an exception thrown by a response's callback)
+    static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return printed.ToString();
+    }
+
     static void AddFriend(string name, string message)
     {
         OnlineSession.Type("FriendNameInput", name);
@@ -218,7 +230,13 @@ public class OnlineMenuTests : IDisposable
         OnlineSession.LogIn();
         Session.Click("PlayButton");
         Session.Click("MultiplayerButton");
-        Session.Click("FriendsButton");
+        GS.Service = null; // the friends list cannot be had: the window says so and the answer's callback runs through
+        Assert.DoesNotContain("threw", Printed(() => Session.Click("FriendsButton")));
+        Shows("Problem retrieving friends list");
+        GS.Service = OnlineSession.Server.Answer;
+        Session.Click("ReturnButton");
+        Assert.DoesNotContain("threw", Printed(() => Session.Click("FriendsButton"))); // no friends yet: an empty list
+        Assert.Equal(0, GameObject.Find("FriendsPanel").transform.childCount);
         Session.Click("FindFriendsButton");
 
         AddFriend("nobody", "No player by that name");

@@ -1201,15 +1201,16 @@ public class UI : MonoBehaviour {
 			if (response.HasErrors) {
 				MessageWindow("Problem retrieving friends list");
 				print (response.Errors.ToString());
+				return;
 			} else {
 				GSData scriptData = response.ScriptData;
 				string scriptString = scriptData.JSON.ToString();
 				//remove extra stuff
 				scriptString = scriptString.Substring(16); //remove user name part
-				scriptString = scriptString.Remove(scriptString.Length-3); //remove "]}" or other stuff
+				scriptString = scriptString.Remove(Math.Max(scriptString.Length-3, 0)); //remove "]}" or other stuff (all of an empty list)
 				scriptString = scriptString.Replace("\"",string.Empty);
 				scriptString = scriptString.Replace("}",string.Empty);
-				friendArray = scriptString.Split(','); //string has been split into field array
+				friendArray = scriptString.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries); //string has been split into field array
 			}
 			//multiplayer
 			foreach(string s in friendArray){
