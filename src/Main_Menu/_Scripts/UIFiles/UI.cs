@@ -1147,8 +1147,9 @@ public class UI : MonoBehaviour {
 				.SetEventAttribute ("userName", friendName)
 				.Send ((response) => {
 					string playerID = string.Empty;
-					if (response.HasErrors) {
+					if (response.HasErrors || response.JSONString.Length < 110) { //no data with brackets is no player, as in ChallengeByName
 						MessageWindow("No player by that name");
+						return;
 					} else {
 						string jsonString = response.JSONString;
 						string[] substrings = null;
