@@ -10,6 +10,7 @@ static class Program
     {
         Session.OnMessage = message => Console.WriteLine("  game: " + message);
         if (args.Length > 0 && args[0] == "online") return Online();
+        bool stopped = false;
         try
         {
             Console.WriteLine("-- splash screen");
@@ -27,15 +28,17 @@ static class Program
         catch (Exception e)
         {
             Console.WriteLine("-- the session stopped: " + e.Message);
+            stopped = true;
         }
         if (EngineLoop.Exceptions.Count > 0) Console.WriteLine(EngineLoop.Exceptions.Count + " exception(s) were thrown by the game's callbacks");
         Console.WriteLine(Session.Summary());
-        return EngineLoop.Exceptions.Count == 0 ? 0 : 1;
+        return EngineLoop.Exceptions.Count == 0 && !stopped ? 0 : 1;
     }
 
     static int Online()
     {
         OnlineSession.OnShown = line => Console.WriteLine("  " + line);
+        bool stopped = false;
         try
         {
             Console.WriteLine("-- the server stand-in; two other players' games; splash screen");
@@ -58,8 +61,9 @@ static class Program
         catch (Exception e)
         {
             Console.WriteLine("-- the session stopped: " + e.Message);
+            stopped = true;
         }
         if (EngineLoop.Exceptions.Count > 0) Console.WriteLine(EngineLoop.Exceptions.Count + " exception(s) were thrown by the game's callbacks");
-        return EngineLoop.Exceptions.Count == 0 ? 0 : 1;
+        return EngineLoop.Exceptions.Count == 0 && !stopped ? 0 : 1;
     }
 }
