@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using UnityEngine;
@@ -108,11 +110,14 @@ public class OnlineMenuTests : IDisposable
         OnlineSession.Server.Lock(Rival);
         LogIn(Rival, Rival + "-pw");
         Shows("Too many login attempts, try again in a few moments");
-        OnlineSession.Server.NewestVersion = 2; // Application.version 1.0 is version id 1
+        OnlineSession.Server.NewestVersion = 1000001; // version 1.0.1 (3 digits each for major, minor, patch: Application.version 1.0 is 1000000)
         LogIn(Friend, Friend + "-pw");
         Shows("There is a newer version, please update your game in order to login");
         Assert.NotNull(GameObject.Find("LoginMenu"));
         Assert.Null(GameObject.Find("Buttons"));
+        OnlineSession.Server.NewestVersion = 9000; // version 0.9: this game's 1.0 is newer and logs in
+        LogIn(Friend, Friend + "-pw");
+        Assert.NotNull(GameObject.Find("Buttons"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -196,6 +201,17 @@ public class OnlineMenuTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // what was printed while the action ran (the SDK stand-in prints an exception thrown by a response's callback)
+    static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return printed.ToString();
+    }
+
     static void AddFriend(string name, string message)
     {
         OnlineSession.Type("FriendNameInput", name);
@@ -214,7 +230,13 @@ public class OnlineMenuTests : IDisposable
         OnlineSession.LogIn();
         Session.Click("PlayButton");
         Session.Click("MultiplayerButton");
-        Session.Click("FriendsButton");
+        GS.Service = null; // the friends list cannot be had: the window says so and the answer's callback runs through
+        Assert.DoesNotContain("threw", Printed(() => Session.Click("FriendsButton")));
+        Shows("Problem retrieving friends list");
+        GS.Service = OnlineSession.Server.Answer;
+        Session.Click("ReturnButton");
+        Assert.DoesNotContain("threw", Printed(() => Session.Click("FriendsButton"))); // no friends yet: an empty list
+        Assert.Equal(0, GameObject.Find("FriendsPanel").transform.childCount);
         Session.Click("FindFriendsButton");
 
         AddFriend("nobody", "No player by that name");
@@ -266,7 +288,10 @@ public class OnlineMenuTests : IDisposable
         }
         OnlineSession.Type("ChallengerNameInput", "Theo");
         Session.Click("FindChallengerButton");
-        Session.Click("ChallengeHardButton");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device that writes 1,2
+        try { Session.Click("ChallengeHardButton"); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Shows("Challenge invite sent to Theo");
         Assert.Equal(("1.2", Player), ((string)LastMessage(Rival)["message"], (string)LastMessage(Rival)["who"]));
 

@@ -229,6 +229,7 @@ public class UI : MonoBehaviour {
 		yield return null;
 	}
 	public void ChangeToTutorial(){
+		async.allowSceneActivation = true; //scene loads wait behind the held game scene load, so let it go first
 		SceneManager.LoadScene (3);//tutorial
 	}
 	public void changeToGamescene(){
@@ -288,8 +289,8 @@ public class UI : MonoBehaviour {
 				} else {
 					//check version
 					string gameVersion = Application.version; //get current applicaiton version
-					gameVersion = gameVersion.Replace (".",string.Empty); //remove '.' 
-					gameVersion = gameVersion.Replace ("0",string.Empty); //remove 0
+					string[] versionParts = (gameVersion + ".0.0").Split ('.'); //major, minor and patch, a missing part is 0
+					gameVersion = string.Concat (versionParts.Take (3).Select (part => part.PadLeft (3, '0'))); //3 digits each, so that every version has its own number
 					new LogEventRequest ()
 						.SetEventKey ("checkVersion")
 						.SetEventAttribute ("versionId", int.Parse(gameVersion))
@@ -1059,7 +1060,7 @@ public class UI : MonoBehaviour {
 				.SetExpiryTime (DateTime.Now.AddMinutes(2))
 				.SetEndTime (DateTime.Now.AddHours(3))
 				.SetAutoStartJoinedChallengeOnMaxPlayers (false)
-				.SetChallengeMessage (network.Difficulty.ToString()) //saves challenge difficulty to the message
+				.SetChallengeMessage (network.Difficulty.ToString(System.Globalization.CultureInfo.InvariantCulture)) //saves challenge difficulty to the message ("1.2" on every device)
 				.Send ((response) => {
 					if (response.HasErrors) {
 						print (response.Errors.JSON.ToString());
@@ -1146,8 +1147,9 @@ public class UI : MonoBehaviour {
 				.SetEventAttribute ("userName", friendName)
 				.Send ((response) => {
 					string playerID = string.Empty;
-					if (response.HasErrors) {
+					if (response.HasErrors || response.JSONString.Length < 110) { //no data with brackets is no player, as in ChallengeByName
 						MessageWindow("No player by that name");
+						return;
 					} else {
 						string jsonString = response.JSONString;
 						string[] substrings = null;
@@ -1200,15 +1202,16 @@ public class UI : MonoBehaviour {
 			if (response.HasErrors) {
 				MessageWindow("Problem retrieving friends list");
 				print (response.Errors.ToString());
+				return;
 			} else {
 				GSData scriptData = response.ScriptData;
 				string scriptString = scriptData.JSON.ToString();
 				//remove extra stuff
 				scriptString = scriptString.Substring(16); //remove user name part
-				scriptString = scriptString.Remove(scriptString.Length-3); //remove "]}" or other stuff
+				scriptString = scriptString.Remove(Math.Max(scriptString.Length-3, 0)); //remove "]}" or other stuff (all of an empty list)
 				scriptString = scriptString.Replace("\"",string.Empty);
 				scriptString = scriptString.Replace("}",string.Empty);
-				friendArray = scriptString.Split(','); //string has been split into field array
+				friendArray = scriptString.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries); //string has been split into field array
 			}
 			//multiplayer
 			foreach(string s in friendArray){
