@@ -54,4 +54,3 @@ namespace UnityEngine.SceneManagement
 
 // A namespace exists for other assemblies only through a type in it.
 namespace UnityEngine.Audio { static class Placeholder { } }
-namespace UnityEngine.Quests { static class Placeholder { } }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Quests;
 
 public class Lifesteal : Ability
 {
