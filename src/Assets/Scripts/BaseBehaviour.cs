@@ -497,7 +497,7 @@ public class BaseBehaviour : MonoBehaviour
         //we spawn some pop-ups so the player knows what is happening.
         if (attacker != null && attacker.GetComponent<BaseBehaviour>().damageMultiplier > 1.0f && calibratedDamage > 0)
         {
-            GameObject popUpCrit = (GameObject)Instantiate(bountyText, attacker.transform.position, Quaternion.identity);
+            GameObject popUpCrit = Instantiate(bountyText, attacker.transform.position, Quaternion.identity);
             popUpCrit.GetComponentInChildren<TextMesh>().color = Color.red;
             popUpCrit.GetComponentInChildren<TextMesh>().text = ((int)calibratedDamage).ToString();
         }
@@ -506,7 +506,7 @@ public class BaseBehaviour : MonoBehaviour
         {
             calibratedDamage = damage;
 
-            GameObject heal = (GameObject)Instantiate(bountyText, this.transform.position, Quaternion.identity);
+            GameObject heal = Instantiate(bountyText, this.transform.position, Quaternion.identity);
             heal.GetComponentInChildren<TextMesh>().color = Color.green;
             heal.GetComponentInChildren<TextMesh>().text = ((int)(-1 * calibratedDamage)).ToString();
         }
@@ -599,13 +599,13 @@ public class BaseBehaviour : MonoBehaviour
             {
                 gameFlowScript.EnemiesLeaked += 1;
                 bank.AddGold(price / 2 + 1);
-                GameObject bounty = (GameObject)Instantiate(bountyText, this.transform.position, Quaternion.identity);
+                GameObject bounty = Instantiate(bountyText, this.transform.position, Quaternion.identity);
                 bounty.GetComponentInChildren<TextMesh>().color = Color.yellow;
                 bounty.GetComponentInChildren<TextMesh>().text = "+" + (price / 2 + 1).ToString();
             }
             else
             {
-                GameObject bounty = (GameObject)Instantiate(bountyText, this.transform.position, Quaternion.identity);
+                GameObject bounty = Instantiate(bountyText, this.transform.position, Quaternion.identity);
                 bounty.GetComponentInChildren<TextMesh>().color = Color.yellow;
                 bounty.GetComponentInChildren<TextMesh>().text = "+" + price.ToString();
                 bank.AddGold(price);
@@ -1175,7 +1175,7 @@ public class BaseBehaviour : MonoBehaviour
     //initiates the projectile by grabbing data from the particular unit and it's variables. Some data isn't bounded to the particular unit  - eg. damageType, attackdamage multipliers and destination/target.
     public void initiateProjectile(BaseBehaviour target)
     {
-        ball = (GameObject)Instantiate(projectile, this.transform.position, Quaternion.identity);
+        ball = Instantiate(projectile, this.transform.position, Quaternion.identity);
         projectileScript = ball.GetComponent<ProjectileBehaviour>();
         projectileScript.Damage = (BaseDamage + BonusDamage) * damageMultiplier;
         projectileScript.DamageType = DamageType;

@@ -88,7 +88,7 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                     slot.totalWorth += click.ClickedTarget.GetComponent<BaseBehaviour>().Price;
                     resourceHandler.AddNetworth(click.ClickedTarget.GetComponent<BaseBehaviour>().Price);
 
-                    spawned = Instantiate(click.ClickedTarget.gameObject, droobie.transform.position, Quaternion.identity) as GameObject;
+                    spawned = Instantiate(click.ClickedTarget.gameObject, droobie.transform.position, Quaternion.identity);
                     Destroy(droobie);
                     spawned.SetActive(true);
                     //Spawn only if there actually is an item to spawn
@@ -189,7 +189,7 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                         slot.totalWorth += draggedBaseBehaviour.Price;
                         resourceHandler.PayGold(draggedBaseBehaviour.Price);
                         mainTextAnimation.pushText("Bought " + buildOverlay.ActiveTeamList[tier].name + " for " + draggedBaseBehaviour.Price + " gold");
-                        spawned = Instantiate(buildOverlay.ActiveTeamList[tier], slot.transform.position, Quaternion.identity) as GameObject;
+                        spawned = Instantiate(buildOverlay.ActiveTeamList[tier], slot.transform.position, Quaternion.identity);
                         //Spawn only if there actually is an item to spawn
                         if (spawned != null)
                         {

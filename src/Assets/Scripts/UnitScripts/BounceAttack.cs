@@ -87,7 +87,7 @@ public class BounceAttack : Ability
 
                     if (next != null)
                     {
-                        nextTarget.OnDamage(legionnaire.DamageType, damage, gameObject.gameObject);
+                        nextTarget.OnDamage(legionnaire.DamageType, damage, gameObject);
                         if (legionnaire.MyBuffs.LifestealActive)
                         {
                             legionnaire.Lifesteal.lifesteal();

@@ -71,11 +71,11 @@ public class UI : MonoBehaviour {
 		print (Application.version);
 		//stop instantiating new network manager gameobjects
 		if (GameObject.Find ("NetworkManager") == null) {
-			GameObject copy = Instantiate (networkManager) as GameObject;
+			GameObject copy = Instantiate (networkManager);
 			copy.name = networkManager.name;
 		}
 		if (GameObject.Find ("AccountDetails") == null) {
-			GameObject copy = Instantiate (AccountDetailsPrefab) as GameObject;
+			GameObject copy = Instantiate (AccountDetailsPrefab);
 			copy.name = AccountDetailsPrefab.name;
 		}
 		//for recieving challenges
@@ -1246,7 +1246,7 @@ public class UI : MonoBehaviour {
 		}
 		
 		foreach (string friend in friends) {
-			GameObject afriend = GameObject.Instantiate(friendHolder,transform.position,Quaternion.identity) as GameObject;
+			GameObject afriend = GameObject.Instantiate(friendHolder,transform.position,Quaternion.identity);
 			afriend.transform.parent = friendsListContent.transform;
 			afriend.transform.localScale = new Vector3(1f,1f,1f);
 				//main menu list
