@@ -126,9 +126,9 @@ public class DataGatherer : MonoBehaviour {
     }
 
     public void PlayerReady(RTPacket packet) {
-        string team = packet.Data.GetString(1);
+        string state = packet.Data.GetString(1);
 
-        if (team == "ready") {
+        if (state == "ready") {
             Ready = true;
         }
     }

@@ -370,9 +370,9 @@ public class UI : MonoBehaviour {
         creditsButton.SetActive(true);
 		accountName.text = "Offline Mode";
 				
-		Button mparenabled;
-		mparenabled = playGameWindow.transform.Find ("MultiplayerButton").GetComponent<Button> ();
-		mparenabled.interactable = false;
+		Button multiplayerButton;
+		multiplayerButton = playGameWindow.transform.Find ("MultiplayerButton").GetComponent<Button> ();
+		multiplayerButton.interactable = false;
 		playGameWindow.transform.Find ("MultiplayerButton").transform.Find ("Disclaimer").gameObject.SetActive (true);
 		playGameWindow.transform.Find ("MultiplayerButton").transform.Find ("Disclaimer").GetComponent<Text> ().text = "Not available offline";
     }
@@ -482,13 +482,13 @@ public class UI : MonoBehaviour {
     }
     public void DisableSFX()
     {
-        GameObject[] GO;//temp list to carry all gameobjects with tag
-        GO = GameObject.FindGameObjectsWithTag("SFX");
+        GameObject[] sfxObjects;//temp list to carry all gameobjects with tag
+        sfxObjects = GameObject.FindGameObjectsWithTag("SFX");
         //go thru all gameobjects in the scene and get all sfx
-        foreach (GameObject GO2 in GO)
+        foreach (GameObject sfxObject in sfxObjects)
         {
             //get the source and disable it
-            GO2.GetComponent<AudioSource>().enabled = false;
+            sfxObject.GetComponent<AudioSource>().enabled = false;
         }
         sFXOff.interactable = false;
         sFXOn.interactable = true;
@@ -496,11 +496,11 @@ public class UI : MonoBehaviour {
     }
     public void EnableSFX()
     {
-        GameObject[] GO;
-        GO = GameObject.FindGameObjectsWithTag("SFX");
-        foreach (GameObject GO2 in GO)
+        GameObject[] sfxObjects;
+        sfxObjects = GameObject.FindGameObjectsWithTag("SFX");
+        foreach (GameObject sfxObject in sfxObjects)
         {
-            GO2.GetComponent<AudioSource>().enabled = true;
+            sfxObject.GetComponent<AudioSource>().enabled = true;
         }
         sFXOff.interactable = true;
         sFXOn.interactable = false;
@@ -508,11 +508,11 @@ public class UI : MonoBehaviour {
     }
     public void DisableMusic()
     {
-        GameObject[] GO;
-        GO = GameObject.FindGameObjectsWithTag("Music");
-        foreach (GameObject GO2 in GO)
+        GameObject[] musicObjects;
+        musicObjects = GameObject.FindGameObjectsWithTag("Music");
+        foreach (GameObject musicObject in musicObjects)
         {
-            GO2.GetComponent<AudioSource>().enabled = false;
+            musicObject.GetComponent<AudioSource>().enabled = false;
         }
         musicOff.interactable = false;
         musicOn.interactable = true;
@@ -520,11 +520,11 @@ public class UI : MonoBehaviour {
     }
     public void EnableMusic()
     {
-        GameObject[] GO;
-        GO = GameObject.FindGameObjectsWithTag("Music");
-        foreach (GameObject GO2 in GO)
+        GameObject[] musicObjects;
+        musicObjects = GameObject.FindGameObjectsWithTag("Music");
+        foreach (GameObject musicObject in musicObjects)
         {
-            GO2.GetComponent<AudioSource>().enabled = true;
+            musicObject.GetComponent<AudioSource>().enabled = true;
         }
         musicOff.interactable = true;
         musicOn.interactable = false;
@@ -899,9 +899,9 @@ public class UI : MonoBehaviour {
         }
         else
         {
-            Button mparenabled;
-            mparenabled = playGameWindow.transform.Find("MultiplayerButton").GetComponent<Button>();
-            mparenabled.interactable = true;
+            Button multiplayerButton;
+            multiplayerButton = playGameWindow.transform.Find("MultiplayerButton").GetComponent<Button>();
+            multiplayerButton.interactable = true;
             playGameWindow.transform.Find("MultiplayerButton").transform.Find("Disclaimer").gameObject.SetActive(false);
         }
         buttons.SetActive (false);
@@ -1215,20 +1215,20 @@ public class UI : MonoBehaviour {
 			}
 			//multiplayer
 			foreach(string s in friendArray){
-				string ids = string.Empty;
-				string names = string.Empty;
+				string friendId = string.Empty;
+				string friendName = string.Empty;
 				int counter = 0;
 				foreach(char c in s){
 					if(c==':'){
 						counter++;
 					}else if(counter == 0){
-						ids += c;
+						friendId += c;
 					} else if(counter == 2 && c!='}') {
-						names += c;
+						friendName += c;
 					}
 				}
-				friendIds.Add(ids);
-				friendNames.Add(names);
+				friendIds.Add(friendId);
+				friendNames.Add(friendName);
 			}
 			MakeFriendsList(friendNames,friendIds);
 		});
@@ -1577,13 +1577,13 @@ public class UI : MonoBehaviour {
 			.Send ((response) => {
 			if (!response.HasErrors) {
 				bool start = false;
-				string string1 = response.JSONString;
+				string jsonString = response.JSONString;
 				string stringScore = string.Empty;
 				string stringRank = string.Empty;
 				
 				//split up into different fields
 				string[] substrings = null;
-				substrings = string1.Split(',');
+				substrings = jsonString.Split(',');
 				foreach (string s in substrings) {
 					if (s.Contains (eventAttribute) && !s.Contains ("HS")) {
 						start = false;
@@ -1636,12 +1636,12 @@ public class UI : MonoBehaviour {
 			.Send ((response) => {
 			if (!response.HasErrors) {
 				bool start = false;
-				string string1 = response.JSONString;
+				string jsonString = response.JSONString;
 				string stringScore = string.Empty;
 				
 				//split up into different fields
 				string[] substrings = null;
-				substrings = string1.Split(',');
+				substrings = jsonString.Split(',');
 				foreach (string s in substrings) {
 					if (s.Contains ("MULTI_NORMAL") && !s.Contains ("HS")) {
 						start = false;
