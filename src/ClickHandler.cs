@@ -13,7 +13,7 @@ public class ClickHandler : MonoBehaviour
     private Text abilityTextTitle;
     private Text attackSpeedText;
     private Text unitName;
-    private MinionSpawner minion;
+    private MinionSpawner minionSpawner;
     private GameFlowScript gameFlow;
     private Image damageTypeImage;
     private Image armorTypeImage;
@@ -450,20 +450,20 @@ public class ClickHandler : MonoBehaviour
 
         if (gameFlow.WaveNumber < 30)
         {
-            nextMinion = minion.minions[gameFlow.WaveNumber].GetComponent<BaseBehaviour>();
+            nextMinion = minionSpawner.minions[gameFlow.WaveNumber].GetComponent<BaseBehaviour>();
             nextDamageTypeText.text = nextMinion.DamageType.ToString();
             nextArmorTypeText.text = nextMinion.ArmorType.ToString();
             nextUnitName.text = nextMinion.name;
-            nextMinionCountText.text = minion.amount[gameFlow.WaveNumber].ToString();
+            nextMinionCountText.text = minionSpawner.amount[gameFlow.WaveNumber].ToString();
         }
         else
         {
 
-            nextMinion = minion.minions[29].GetComponent<BaseBehaviour>();
+            nextMinion = minionSpawner.minions[29].GetComponent<BaseBehaviour>();
             nextDamageTypeText.text = nextMinion.DamageType.ToString();
             nextArmorTypeText.text = nextMinion.ArmorType.ToString();
             nextUnitName.text = nextMinion.name;
-            nextMinionCountText.text = minion.amount[29].ToString();
+            nextMinionCountText.text = minionSpawner.amount[29].ToString();
         }
 
         if (nextMinion.ArmorType == ArmorType.Fortified)
@@ -637,6 +637,6 @@ public class ClickHandler : MonoBehaviour
         tooltiparmorTypeImage = nextWaveTooltip.transform.GetChild(4).GetChild(0).GetComponent<Image>();
 
         gameFlow = GameObject.Find("GameFlow").GetComponent<GameFlowScript>();
-        minion = gameFlow.transform.GetChild(0).GetComponent<MinionSpawner>();
+        minionSpawner = gameFlow.transform.GetChild(0).GetComponent<MinionSpawner>();
     }
 }

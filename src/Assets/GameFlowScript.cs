@@ -72,9 +72,9 @@ public class GameFlowScript : MonoBehaviour
 
     private ChatHandler chat;
 
-    private Text enemiesText1;
+    private Text minionsLeftNumber;
 
-    private Text enemiesText2;
+    private Text minionsLeftLabel;
 
     private Transform spawningText;
 
@@ -141,8 +141,8 @@ public class GameFlowScript : MonoBehaviour
 
         wavePanel = GameObject.Find("WaveInfo");
         spawningText = wavePanel.transform.Find("SpawnText");
-        enemiesText1 = wavePanel.transform.Find("MinionsLeft").GetComponent<Text>();
-        enemiesText2 = wavePanel.transform.Find("MinionsLeftText").GetComponent<Text>();
+        minionsLeftNumber = wavePanel.transform.Find("MinionsLeft").GetComponent<Text>();
+        minionsLeftLabel = wavePanel.transform.Find("MinionsLeftText").GetComponent<Text>();
 
         chat = GameObject.Find("ChatPanel").GetComponent<ChatHandler>();
 
@@ -435,14 +435,14 @@ public class GameFlowScript : MonoBehaviour
             mainTextAnimation.pushText( (WaveNumber * 3 + 10).ToString() + " gold was awarded for completing the wave");
         }
         
-        Color temp1 = enemiesText1.color;
-        Color temp2 = enemiesText2.color;
+        Color numberColor = minionsLeftNumber.color;
+        Color labelColor = minionsLeftLabel.color;
 
-        temp1.a = 0f;
-        temp2.a = 0f;
+        numberColor.a = 0f;
+        labelColor.a = 0f;
 
-        enemiesText1.color = temp1;
-        enemiesText2.color = temp2;
+        minionsLeftNumber.color = numberColor;
+        minionsLeftLabel.color = labelColor;
 
         spawningText.gameObject.SetActive(true);
         click.StopCurrentToolTip();
@@ -466,10 +466,10 @@ public class GameFlowScript : MonoBehaviour
         CameraMoveTime = 1f;
 
         spawningText.gameObject.SetActive(false);
-        temp1.a = 1f;
-        temp2.a = 1f;
-        enemiesText1.color = temp1;
-        enemiesText2.color = temp2;
+        numberColor.a = 1f;
+        labelColor.a = 1f;
+        minionsLeftNumber.color = numberColor;
+        minionsLeftLabel.color = labelColor;
         WaveMode();
     }
 

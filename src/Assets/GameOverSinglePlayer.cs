@@ -19,15 +19,15 @@ public class GameOverSinglePlayer : MonoBehaviour
 
     NetworkScript network;
     ResourceHandler bank;
-    GameFlowScript data;
+    GameFlowScript gameFlow;
 
     private void OnEnable()
     {
-        data = GameObject.Find("GameFlow").GetComponent<GameFlowScript>();
+        gameFlow = GameObject.Find("GameFlow").GetComponent<GameFlowScript>();
         network = GameObject.Find("NetworkManager").GetComponent<NetworkScript>();
         bank = GameObject.Find("ResourcePanel").GetComponent<ResourceHandler>();
-        int waveNum = data.WaveNumber;
-        float diff = data.Difficulty;
+        int waveNum = gameFlow.WaveNumber;
+        float diff = gameFlow.Difficulty;
         int multip;
         if (diff == 1.5f)
         {
@@ -54,18 +54,18 @@ public class GameOverSinglePlayer : MonoBehaviour
         totaldiamonds = (int)(baseDiamondsFor1 * multip);
         totalDiamondsText.text = totaldiamonds.ToString();
         baseDiamondsText.text = baseDiamondsFor1.ToString();
-        oresText.text = data.OreCollected.ToString();
+        oresText.text = gameFlow.OreCollected.ToString();
         if (network.multiplayer)
         {
-            levelText.text = "Wave: " + data.WaveNumber.ToString();
-            leakedText.text = data.EnemiesLeaked.ToString();
-            killedText.text = data.EnemiesKilled.ToString();
+            levelText.text = "Wave: " + gameFlow.WaveNumber.ToString();
+            leakedText.text = gameFlow.EnemiesLeaked.ToString();
+            killedText.text = gameFlow.EnemiesKilled.ToString();
         }
         else
         {
-            levelText.text = data.WaveNumber.ToString();
-            leakedText.text = (bank.MinionsLeft + data.EnemiesLeaked).ToString(); 
-            killedText.text = data.EnemiesKilled.ToString();
+            levelText.text = gameFlow.WaveNumber.ToString();
+            leakedText.text = (bank.MinionsLeft + gameFlow.EnemiesLeaked).ToString(); 
+            killedText.text = gameFlow.EnemiesKilled.ToString();
         }
         if(this.name == "GameOverSinglePlayer")
         {

@@ -44,10 +44,10 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
         //If confirm or sell is pressed on overlay
         if (buildOverlay.updateListActive)
         {
-            GameObject droobie = buildOverlay.targetedLegionnaire;
-            BaseBehaviour objectTargetedStats = droobie.GetComponent<BaseBehaviour>();
+            GameObject targetedLegionnaire = buildOverlay.targetedLegionnaire;
+            BaseBehaviour objectTargetedStats = targetedLegionnaire.GetComponent<BaseBehaviour>();
 
-            slot = droobie.transform.parent.GetComponent<Slot>();
+            slot = targetedLegionnaire.transform.parent.GetComponent<Slot>();
             if (GetComponent<Image>().sprite.name == "Sell")
             {
                 buildOverlay.MakeAndSwitchConfirmList(5);
@@ -61,35 +61,35 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                     // If tower was built this wave, refund for 100% of the value, if nor 50%
                     if (objectTargetedStats.WaveBuilt == gameFlow.WaveNumber)
                     {
-                        mainTextAnimation.pushText("Sold " + droobie.name + " for 100% and receveied " + slot.totalWorth + " gold");
+                        mainTextAnimation.pushText("Sold " + targetedLegionnaire.name + " for 100% and receveied " + slot.totalWorth + " gold");
                         resourceHandler.AddGold((slot.totalWorth));
                     }
                     else
                     {
-                        mainTextAnimation.pushText("Sold " + droobie.name + " for 50% and receveied " + slot.totalWorth / 2 + " gold");
+                        mainTextAnimation.pushText("Sold " + targetedLegionnaire.name + " for 50% and receveied " + slot.totalWorth / 2 + " gold");
                         resourceHandler.AddGold((slot.totalWorth) / 2);
                     }
                     resourceHandler.AddNetworth(-1 * slot.totalWorth);
                     slot.totalWorth = 0;
                     buildOverlay.SwitchToTeamPanel();
-                    Destroy(droobie);
+                    Destroy(targetedLegionnaire);
                 }
                 // Else upgrade towers tier
                 else
                 {
-                    slot = droobie.transform.parent.GetComponent<Slot>();
+                    slot = targetedLegionnaire.transform.parent.GetComponent<Slot>();
 
                     // The value of the spawned item
                     GameObject spawned = null;
 
                     // Instantiate spawned tile on map, only update networth with the difference in price between the two towers
-                    mainTextAnimation.pushText("Upgraded " + droobie.name + " to " + click.ClickedTarget.name + " for " + click.ClickedTarget.GetComponent<BaseBehaviour>().Price + " gold ");
+                    mainTextAnimation.pushText("Upgraded " + targetedLegionnaire.name + " to " + click.ClickedTarget.name + " for " + click.ClickedTarget.GetComponent<BaseBehaviour>().Price + " gold ");
                     resourceHandler.PayGold(click.ClickedTarget.GetComponent<BaseBehaviour>().Price);
                     slot.totalWorth += click.ClickedTarget.GetComponent<BaseBehaviour>().Price;
                     resourceHandler.AddNetworth(click.ClickedTarget.GetComponent<BaseBehaviour>().Price);
 
-                    spawned = Instantiate(click.ClickedTarget.gameObject, droobie.transform.position, Quaternion.identity);
-                    Destroy(droobie);
+                    spawned = Instantiate(click.ClickedTarget.gameObject, targetedLegionnaire.transform.position, Quaternion.identity);
+                    Destroy(targetedLegionnaire);
                     spawned.SetActive(true);
                     //Spawn only if there actually is an item to spawn
                     if (spawned != null)
@@ -98,7 +98,7 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
                         spawned.transform.LookAt(portalPosition);
                         spawned.name = click.ClickedTarget.gameObject.name;
                         spawned.GetComponent<BaseBehaviour>().WaveBuilt = objectTargetedStats.WaveBuilt;
-                        spawned.transform.SetParent(droobie.transform.parent);
+                        spawned.transform.SetParent(targetedLegionnaire.transform.parent);
                         spawned.SetActive(true);
                     }
                     buildOverlay.SwitchToTeamPanel();

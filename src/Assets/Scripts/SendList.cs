@@ -36,19 +36,19 @@ public class SendList : MonoBehaviour {
 		resourceHandler = GameObject.FindWithTag ("MainUI").transform.Find ("ResourcePanel").GetComponent<ResourceHandler> ();
 		if (sendList != null) {
 			for (int i = 0; i < sendList.Count; i++) {
-				Image heroImage = images [i];
+				Image sendImage = images [i];
 				transform.GetChild (0).Find ("Prices").transform.GetChild (i).GetComponent <Text> ().text = sendList [i].GetComponent <SendSpecs> ().WoodCost.ToString ();
 				transform.GetChild (0).Find ("Prices").transform.GetChild (i).GetComponent <Text> ().color = Color.red;
 				transform.GetChild (0).Find ("Incomes").transform.GetChild (i).GetComponent <Text> ().text = sendList [i].GetComponent <SendSpecs> ().Income.ToString ();
 				transform.GetChild (0).Find ("Incomes").transform.GetChild (i).GetComponent <Text> ().color = Color.green;
 
 				if (resourceHandler.Wood < sendList [i].GetComponent <SendSpecs> ().WoodCost) {
-					heroImage.color = transparent;
-					heroImage.raycastTarget = false;
+					sendImage.color = transparent;
+					sendImage.raycastTarget = false;
 
 				} else {
-					heroImage.color = Color.white;
-					heroImage.raycastTarget = true;
+					sendImage.color = Color.white;
+					sendImage.raycastTarget = true;
 				}
 			}
 		}
