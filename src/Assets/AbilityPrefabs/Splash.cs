@@ -54,7 +54,7 @@ public class Splash : Ability
 
     public void SplashAction(Transform target)
     {
-        Collider ownMinion = target.GetComponent<Collider>();
+        Collider targetCollider = target.GetComponent<Collider>();
 
         if (gameObject.tag == "Legionnaire")
         {
@@ -62,7 +62,7 @@ public class Splash : Ability
 
             foreach (Collider myCollider in collidersInSphere)
             {
-                if (myCollider != ownMinion) //skip the target that was already hit.
+                if (myCollider != targetCollider) //skip the target that was already hit.
                 {
                     if (myCollider.tag == "Minion") //check if the found collider is a minion.
                     {
@@ -78,7 +78,7 @@ public class Splash : Ability
 
             foreach (Collider myCollider in collidersInSphere)
             {
-                if (myCollider != ownMinion) //skip the target that was already hit.
+                if (myCollider != targetCollider) //skip the target that was already hit.
                 {
                     if (myCollider.tag == "Legionnaire") //check if the found collider is a legionnaire.
                     {

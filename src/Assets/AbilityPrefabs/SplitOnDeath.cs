@@ -12,15 +12,15 @@ public class SplitOnDeath : Ability
     [Range(1, 5)]
     protected int amountOfSpawns = 3;
 
-    private GameObject active;
+    private GameObject spawn;
 
     //Spawns enemies on death
     public void OnDeathSplit()
     {
         for (int i = 0; i < amountOfSpawns; i++)
         {
-            active = Instantiate(splitInto, transform.position + new Vector3(2 - i * 2, 0, 0), Quaternion.identity);
-            active.transform.parent = gameObject.transform.parent;
+            spawn = Instantiate(splitInto, transform.position + new Vector3(2 - i * 2, 0, 0), Quaternion.identity);
+            spawn.transform.parent = gameObject.transform.parent;
             GameObject.Find("ResourcePanel").GetComponent<ResourceHandler>().UpdateMinionsLeft(1);
         }
     }

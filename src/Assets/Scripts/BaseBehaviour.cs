@@ -969,12 +969,12 @@ public class BaseBehaviour : MonoBehaviour
             legionnairesWithinRange = new List<GameObject>();
             collidersInSphere = Physics.OverlapSphere(this.transform.position, aggroRange);
 
-            foreach (Collider thrust in collidersInSphere)
+            foreach (Collider col in collidersInSphere)
             {
                 //we add the gameobjects to the listing.
-                if (thrust.tag == "Legionnaire")
+                if (col.tag == "Legionnaire")
                 {
-                    legionnairesWithinRange.Add(thrust.gameObject);
+                    legionnairesWithinRange.Add(col.gameObject);
                 }
             }
 
@@ -995,11 +995,11 @@ public class BaseBehaviour : MonoBehaviour
             minionsWithinRange = new List<GameObject>();
             collidersInSphere = Physics.OverlapSphere(this.transform.position, aggroRange);
 
-            foreach (Collider thrust in collidersInSphere)
+            foreach (Collider col in collidersInSphere)
             {
-                if (thrust.tag == "Minion")
+                if (col.tag == "Minion")
                 {
-                    minionsWithinRange.Add(thrust.gameObject);
+                    minionsWithinRange.Add(col.gameObject);
                 }
             }
 
@@ -1020,11 +1020,11 @@ public class BaseBehaviour : MonoBehaviour
         {
             minionsWithinRange = new List<GameObject>();
             collidersInSphereAllies = Physics.OverlapSphere(this.transform.position, aggroRange);
-            foreach (Collider thrust in collidersInSphereAllies)
+            foreach (Collider col in collidersInSphereAllies)
             {
-                if (thrust != ownCollider && thrust.tag == "Minion")
+                if (col != ownCollider && col.tag == "Minion")
                 {
-                    minionsWithinRange.Add(thrust.gameObject);
+                    minionsWithinRange.Add(col.gameObject);
                 }
             }
             yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 1.5f));
@@ -1037,12 +1037,12 @@ public class BaseBehaviour : MonoBehaviour
         {
             legionnairesWithinRange = new List<GameObject>();
             collidersInSphereAllies = Physics.OverlapSphere(this.transform.position, aggroRange);
-            foreach (Collider thrust in collidersInSphereAllies)
+            foreach (Collider col in collidersInSphereAllies)
             {
                 //we add the gameobjects to the listing.
-                if (thrust != ownCollider && thrust.tag == "Legionnaire")
+                if (col != ownCollider && col.tag == "Legionnaire")
                 {
-                    legionnairesWithinRange.Add(thrust.gameObject);
+                    legionnairesWithinRange.Add(col.gameObject);
                 }
             }
 
@@ -1055,7 +1055,7 @@ public class BaseBehaviour : MonoBehaviour
     {
         returnObject = null;
         callerPosition = this.transform.position;
-        float i = 0;
+        float shortestDistance = 0;
         float distance;
 
         foreach (GameObject target in withinRangeList)
@@ -1064,15 +1064,15 @@ public class BaseBehaviour : MonoBehaviour
             {
                 distance = Vector3.Distance(callerPosition, target.transform.position); //Vector3.Distance calculates the distance between the unit calling the method and the target gameobject
 
-                if (i == 0 && target != this.gameObject)
+                if (shortestDistance == 0 && target != this.gameObject)
                 {
                     returnObject = target;
-                    i = distance;
+                    shortestDistance = distance;
                 }
-                else if (i > distance && target != this.gameObject)
+                else if (shortestDistance > distance && target != this.gameObject)
                 {
                     returnObject = target;
-                    i = distance;
+                    shortestDistance = distance;
                 }
             }
         }

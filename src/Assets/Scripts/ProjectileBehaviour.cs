@@ -118,15 +118,15 @@ public class ProjectileBehaviour : MonoBehaviour
         //calculate time in flight
         float timeUntilImpact = distance/ProjectileSpeed;
         var time = 0f;
-        Vector3 targetTransform = new Vector3();
+        Vector3 targetPosition = new Vector3();
         while (timeUntilImpact > time)
         {
             if(target == null)
             {
                 break;
             }
-            targetTransform = new Vector3(target.transform.position.x, target.transform.position.y + 3, target.transform.position.z);
-            if (gameObject.transform.position == targetTransform)
+            targetPosition = new Vector3(target.transform.position.x, target.transform.position.y + 3, target.transform.position.z);
+            if (gameObject.transform.position == targetPosition)
             {
                 break;
             }
@@ -134,9 +134,9 @@ public class ProjectileBehaviour : MonoBehaviour
             {
                 //calculate time and position
                 time += 1.0f / ProjectileFPS;
-                transform.position = Vector3.MoveTowards(transform.position, targetTransform, ((1.0f / ProjectileFPS) * ProjectileSpeed));
+                transform.position = Vector3.MoveTowards(transform.position, targetPosition, ((1.0f / ProjectileFPS) * ProjectileSpeed));
                 //make the arrows look at target while moveing - dont for prefabs that roate themselve bc of ai behaviour resets rotation of unit (speardeath)
-                transform.LookAt(targetTransform);
+                transform.LookAt(targetPosition);
                 yield return new WaitForSeconds(1 / ProjectileFPS);
             }
         }

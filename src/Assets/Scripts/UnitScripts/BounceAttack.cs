@@ -62,7 +62,7 @@ public class BounceAttack : Ability
                     float timeUntilImpact = distance / projectileSpeed;
                     float time = 0;
                     float increment = 0.014285f;
-                    Vector3 targetTransform = new Vector3();
+                    Vector3 targetPosition = new Vector3();
 
                     while (timeUntilImpact > time)
                     {
@@ -71,16 +71,16 @@ public class BounceAttack : Ability
                             break;
                         }
 
-                        targetTransform = new Vector3(next.transform.position.x, next.transform.position.y + 3, next.transform.position.z);
-                        if (ball.transform.position == targetTransform)
+                        targetPosition = new Vector3(next.transform.position.x, next.transform.position.y + 3, next.transform.position.z);
+                        if (ball.transform.position == targetPosition)
                         {
                             break;
                         }
 
                         time += increment;
                         ball.transform.position = Vector3.MoveTowards(ball.transform.position,
-                            targetTransform, increment * projectileSpeed);
-                        ball.transform.LookAt(targetTransform);
+                            targetPosition, increment * projectileSpeed);
+                        ball.transform.LookAt(targetPosition);
                         yield return new WaitForSecondsRealtime(increment);
                     }
 
@@ -129,17 +129,17 @@ public class BounceAttack : Ability
     {
         GameObject foundtarget = null;
         float targetDistance = JumpRange;
-        float tosquared = 0f;
+        float distance = 0f;
 
         foreach (GameObject unit in closestEnemies)
         {
             if (unit != null)
             {
-                tosquared = Vector3.Distance(hitPosition, unit.transform.position);
-                if (targetDistance > tosquared)
+                distance = Vector3.Distance(hitPosition, unit.transform.position);
+                if (targetDistance > distance)
                 {
                     foundtarget = unit;
-                    targetDistance = tosquared;
+                    targetDistance = distance;
                 }
             }
         }

@@ -7,7 +7,7 @@ using UnityEngine.AI;
 public class ChanceOnHitSummon : Ability
 {
     private BaseBehaviour legionnaire;
-    private BaseBehaviour illussionBaseBehaviour;
+    private BaseBehaviour summonBaseBehaviour;
     private Animator ownAnimator;
     private NavMeshAgent ownAgent;
     private Vector3 portalPosition;
@@ -44,9 +44,9 @@ public class ChanceOnHitSummon : Ability
             summon = Instantiate(unitToSummon, legionnaire.transform.position + legionnaire.transform.forward, Quaternion.identity);
             if (summon != null)
             {
-                illussionBaseBehaviour = summon.GetComponent<BaseBehaviour>();
-                illussionBaseBehaviour.MaxHitpoint = illussionBaseBehaviour.MaxHitpoint * healtpointPercentage;
-                illussionBaseBehaviour.BaseDamage = illussionBaseBehaviour.BaseDamage * damagePercentage;
+                summonBaseBehaviour = summon.GetComponent<BaseBehaviour>();
+                summonBaseBehaviour.MaxHitpoint = summonBaseBehaviour.MaxHitpoint * healtpointPercentage;
+                summonBaseBehaviour.BaseDamage = summonBaseBehaviour.BaseDamage * damagePercentage;
                 summon.transform.LookAt(portalPosition);
                 summon.name = unitToSummon.name;
                 summon.transform.SetParent(legionnaire.transform.parent);
