@@ -421,9 +421,7 @@ public class GameFlowScript : MonoBehaviour
 
     private void updateBuildTimeLeft()
     {
-        int timeInt = (int)buildingTime;
-        string timeString = timeInt.ToString();
-        spawningText.GetChild(0).GetComponent<Text>().text = timeString;
+        spawningText.GetChild(0).GetComponent<Text>().text = ((int)buildingTime).ToString();
     }
 
     private IEnumerator BuildTimer()

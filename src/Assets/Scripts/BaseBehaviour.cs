@@ -1270,8 +1270,7 @@ public class BaseBehaviour : MonoBehaviour
         else if (affectedStat == "HealthReg")
         {
             MyBuffs.HealthRegBuff = true;
-            float healthreg = HpReg;
-            HpReg = healthreg + amount;
+            HpReg += amount;
             while (time < duration)
             {
                 time++;

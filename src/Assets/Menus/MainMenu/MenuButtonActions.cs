@@ -181,7 +181,6 @@ public class MenuButtonActions : MonoBehaviour
             {
                 new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("hardmatch").Send((response) =>
                 {
-                    GSData scriptData = response.ScriptData;
                     if (response.HasErrors)
                     {
                         print(response.Errors.JSON.ToString());
@@ -196,7 +195,6 @@ public class MenuButtonActions : MonoBehaviour
 			{
 				new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("normalmatch").Send((response) =>
 				{
-					GSData scriptData = response.ScriptData;
 					if (response.HasErrors)
 					{
 						print(response.Errors.JSON.ToString());
@@ -207,7 +205,6 @@ public class MenuButtonActions : MonoBehaviour
             {
 				new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("impossiblematch").Send((response) =>
 				{
-					GSData scriptData = response.ScriptData;
 					if (response.HasErrors)
 					{
 						print(response.Errors.JSON.ToString());
@@ -230,7 +227,6 @@ public class MenuButtonActions : MonoBehaviour
         {
             new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("hardmatch").Send((response) =>
             {
-                GSData scriptData = response.ScriptData;
                 if (response.HasErrors)
                 {
                     print(response.Errors.JSON.ToString());
@@ -245,7 +241,6 @@ public class MenuButtonActions : MonoBehaviour
         {
             new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("normalmatch").Send((response) =>
             {
-                GSData scriptData = response.ScriptData;
                 if (response.HasErrors)
                 {
                     print(response.Errors.JSON.ToString());
@@ -260,7 +255,6 @@ public class MenuButtonActions : MonoBehaviour
         {
             new MatchmakingRequest().SetAction("cancel").SetMatchShortCode("impossiblematch").Send((response) =>
             {
-                GSData scriptData = response.ScriptData;
                 if (response.HasErrors)
                 {
                     print(response.Errors.JSON.ToString());
