@@ -7,7 +7,7 @@ using UnityEngine.AI;
 using Xunit;
 using static CombatTests;
 
-// Job 18: each ability and unit script on a unit of the example's prefabs, fought in an offline Human game (the undead and
+// Each ability and unit script on a unit of the example's prefabs, fought in an offline Human game (the undead and
 // nature ones in a game of a player owning those teams); expected effects follow each script's own rules
 [Collection("Engine")]
 public class AbilityTests : IDisposable

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
-// Job 17: a wave fought in an offline Human game: minions walk to the king, legionnaires and the king hit them
+// A wave fought in an offline Human game: minions walk to the king, legionnaires and the king hit them
 // (melee and projectiles, damage by damage type against armor), bounty, leaks, death
 [Collection("Engine")]
 public class CombatTests

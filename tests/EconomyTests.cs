@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The single-player economy (jobs 11-16) played offline (a change of team: by a player owning a team) through the game
+// The single-player economy played offline (a change of team: by a player owning a team) through the game
 // scene's buttons, build panel, send icons and king
 [Collection("Engine")]
 public class EconomyTests : IDisposable

@@ -95,7 +95,7 @@ public class GameMenuTests
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    // Issue 6, case 1: Settings, Main menu, Yes destroys the NetworkManager on the way to the start menu,
+    // Settings, Main menu, Yes destroys the NetworkManager on the way to the start menu,
     // which makes a new one; the next game finds it and starts as the first did
     [Fact]
     public void MainMenuThenANewGameStartsClean()

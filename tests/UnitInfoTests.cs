@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 19: unit info in an offline Human game: build icons, placed units and minions, armor and weapon tooltips,
+// Unit info in an offline Human game: build icons, placed units and minions, armor and weapon tooltips,
 // the next wave tooltip, and a click on empty ground closing them
 [Collection("Engine")]
 public class UnitInfoTests
